@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
+using UnityEngine;
+
+public class InitFileManager : MonoBehaviour
+{
+	private static InitFileManager instance;
+
+	[XmlElement("Tuto_done")]
+	public bool tutoSkippedOrEnded;
+
+	public RaceInfo racePrevSession;
+
+	public CartoMoteur cartoPrevSession;
+
+	public string enginePrevSessionName;
+
+	public string enginePrevSessionMACAddress;
+
+	private InitFileManager()
+	{
+	}
+
+	public static InitFileManager Instance
+	{
+		get
+		{
+			return InitFileManager.instance;
+		}
+		set
+		{
+			InitFileManager.instance = value;
+		}
+	}
+
+	private void Awake()
+	{
+		// A second instance destroys its own object but still takes over the static reference
+		// below.
+		if (InitFileManager.instance != null && InitFileManager.instance != this)
+		{
+			Debug.LogError("DESTROYING InitFileManager");
+			UnityEngine.Object.Destroy(base.gameObject);
+		}
+		InitFileManager.instance = this;
+	}
+
+	public void SaveDataForNextSession()
+	{
+		// Marks the tutorial done and persists the current race settings in one write.
+		this.tutoSkippedOrEnded = true;
+		this.WriteTutoDoneFromTextFile();
+	}
+
+	public RaceInfo GetPrevRaceInfoFromTextFile()
+	{
+		if (!Directory.Exists(Application.persistentDataPath + "/CeC"))
+		{
+			Debug.LogError("InitFileManager GetPrevRaceInfoFromTextFile : Directory does not exist, returning default carto.");
+			return new RaceInfo("Entrainement");
+		}
+		if (!File.Exists(Application.persistentDataPath + "/CeC/LastSession.txt"))
+		{
+			Debug.LogError("InitFileManager GetPrevRaceInfoFromTextFile : File does not exist, returning default carto.");
+			return new RaceInfo("Entrainement");
+		}
+		RaceInfo result;
+		try
+		{
+			// The file layout is fixed by line order: tutoDone, rname, rmode, rstartmode, rlength,
+			// rmduration, as written by WriteTutoDoneFromTextFile.
+			StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/CeC/LastSession.txt");
+			// Skips the tutoDone line; its value is read separately by GetTutoDoneFromTextFile.
+			streamReader.ReadLine().Split(new char[]
+			{
+				'='
+			});
+			List<char> charsToRemove = new List<char>
+			{
+				'\n',
+				'\r'
+			};
+			string raceName = streamReader.ReadLine().Split(new char[]
+			{
+				'='
+			})[1].StringFilter(charsToRemove);
+			string raceMode = streamReader.ReadLine().Split(new char[]
+			{
+				'='
+			})[1].StringFilter(charsToRemove);
+			string startMode = streamReader.ReadLine().Split(new char[]
+			{
+				'='
+			})[1].StringFilter(charsToRemove);
+			string[] lengthParts = streamReader.ReadLine().Split(new char[]
+			{
+				'='
+			});
+			float raceLength;
+			try
+			{
+				// A malformed or missing length falls back to 15 instead of discarding the whole
+				// record.
+				raceLength = float.Parse(lengthParts[1].StringFilter(charsToRemove));
+			}
+			catch
+			{
+				raceLength = 15f;
+			}
+			string[] durationParts = streamReader.ReadLine().Split(new char[]
+			{
+				'='
+			});
+			float raceDuration;
+			try
+			{
+				raceDuration = float.Parse(durationParts[1].StringFilter(charsToRemove));
+			}
+			catch
+			{
+				// A malformed or missing time limit falls back to 5.
+				raceDuration = 5f;
+			}
+			streamReader.Close();
+			RaceInfo raceInfo = new RaceInfo(raceName, raceMode, startMode, raceLength, raceDuration);
+			result = raceInfo;
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError("InitFileManager GetPrevRaceInfoFromTextFile : Error reading LastSession file, returning default carto. Check the file's content formatting.");
+			Debug.LogError("Exception: " + ex.Message);
+			result = new RaceInfo("Entrainement");
+		}
+		return result;
+	}
+
+	public bool GetTutoDoneFromTextFile()
+	{
+		bool result = false;
+		if (!Directory.Exists(Application.persistentDataPath + "/CeC"))
+		{
+			return result;
+		}
+		if (!File.Exists(Application.persistentDataPath + "/CeC/LastSession.txt"))
+		{
+			return result;
+		}
+		try
+		{
+			StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/CeC/LastSession.txt");
+			string tutoValue = streamReader.ReadLine().Split(new char[]
+			{
+				'='
+			})[1];
+			// Only the exact text "1" counts as done; a trailing space or other value reads as
+			// false.
+			if (tutoValue != null && tutoValue == "1")
+			{
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			streamReader.Close();
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError("Exception: " + ex.Message);
+		}
+		return result;
+	}
+
+	public void WriteTutoDoneFromTextFile()
+	{
+		if (!Directory.Exists(Application.persistentDataPath + "/CeC"))
+		{
+			Directory.CreateDirectory(Application.persistentDataPath + "/CeC");
+		}
+		try
+		{
+			// Overwrites the whole file, so race settings and tutorial state are always saved
+			// together.
+			StreamWriter streamWriter = new StreamWriter(Application.persistentDataPath + "/CeC/LastSession.txt", false, Encoding.ASCII);
+			// Every value is written after the first '=', so a race name containing '=' is cut
+			// short when read back.
+			streamWriter.WriteLine("tutoDone=" + ((!this.tutoSkippedOrEnded) ? "0" : "1"));
+			streamWriter.WriteLine("rname=" + AppState.Instance.CurrentRaceInfo.raceName);
+			streamWriter.WriteLine("rmode=" + AppState.Instance.CurrentRaceInfo.raceMode);
+			streamWriter.WriteLine("rstartmode=" + AppState.Instance.CurrentRaceInfo.startMode);
+			RaceInfo currentRaceInfo = AppState.Instance.CurrentRaceInfo;
+			// float.ToString uses the current culture, and float.Parse reads with it too, so a
+			// change of device locale between sessions can make the value fall back to its
+			// default.
+			streamWriter.WriteLine("rlength=" + currentRaceInfo.raceLength.ToString());
+			currentRaceInfo = AppState.Instance.CurrentRaceInfo;
+			streamWriter.WriteLine("rmduration=" + currentRaceInfo.maxTime.ToString());
+			streamWriter.Close();
+		}
+		catch (Exception ex)
+		{
+			Debug.LogError("Exception: " + ex.Message);
+		}
+	}
+
+	private void CreateXML()
+	{
+		if (!Directory.Exists(Application.persistentDataPath + "/CeC"))
+		{
+			Directory.CreateDirectory(Application.persistentDataPath + "/CeC");
+		}
+		FileInfo fileInfo = new FileInfo(Application.persistentDataPath + "/CeC/LastSession.xml");
+		StreamWriter streamWriter;
+		if (!fileInfo.Exists)
+		{
+			streamWriter = fileInfo.CreateText();
+		}
+		else
+		{
+			fileInfo.Delete();
+			streamWriter = fileInfo.CreateText();
+		}
+		streamWriter.Close();
+	}
+}

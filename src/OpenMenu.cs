@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+
+public class OpenMenu : MonoBehaviour
+{
+    public GameObject OpenMenuButton;
+    public List<string> ObjectList = new List<string>();
+    public GameObject Container;
+    public ScrollSnapRect PanelScrollView;
+    // Start is called before the first frame update
+    void Start()
+    {
+        OpenMenuButton.GetComponent<Button>().onClick.AddListener(() => 
+        {
+            ShowMenu();
+        });
+    }
+
+    void ShowMenu()
+    {
+        int i = 0;
+        foreach (var item in Container.GetComponentsInChildren<Transform>())
+        {
+            if(item.parent == Container.transform)
+            {
+                ObjectList.Add(item.name);
+            }
+        }
+
+        // FindIndex gives -1 if no child has that name. ObjectList is never cleared, so later
+        // opens add repeat names, but the first match stays the same.
+        i = ObjectList.FindIndex(x=> x.CompareTo("Panel menu") == 0);
+
+        PanelScrollView.LerpToPage(i);
+    }
+}
