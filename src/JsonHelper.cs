@@ -3,7 +3,6 @@ using JetBrains.Annotations;
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
-using IonicAuth.Extensions;
 using UnityEngine.UI;
 
 /// <summary>
