@@ -826,7 +826,7 @@ public class Bluetooth_Manager : MonoBehaviour
                 Courant.text = TRAME_TEST.ACTUAL_CURRENT.ToString("0.000") + "";
                 Version_STM32.text = TRAME_TEST.STM32_VERSION + "";
                 Etat_Moteur.text = TRAME_TEST.MOTOR_STATE;
-                Numero_Serie.text = qRcode.BranotixCote;
+                Numero_Serie.text = qRcode.SystecCote;
                 qRcode.recupBat();
             }
             else

@@ -1143,7 +1143,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                 //State of the software Master on the Motor
                 Etat_Moteur.text = TRAME_TEST.MOTOR_STATE;
                 //Number Series
-                Numero_Serie.text = qRcode.BranotixCote;
+                Numero_Serie.text = qRcode.SystecCote;
 
 
                 qRcode.recupBat();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Michsky.MUIP;
 using System.Xml.Serialization;
 using DG.Tweening;
 using System;

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using Things;
 using UnityEngine;
 using UnityEngine.UI;
 

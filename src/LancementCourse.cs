@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Things;
 
 /// <summary>
 /// This class belongs to the Start/Stop scene. It manages the process of the start and stop of a race

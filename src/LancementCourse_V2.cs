@@ -131,7 +131,7 @@ public class LancementCourse_V2 : MonoBehaviour
         {
             StopCoroutine(Mycorout);
         }
-        if (AppState.Instance.CurrentMode == AppState.AppMode.Playground)
+        if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT)
         {
             // In playground mode the time limit is parsed from the input field; text that is not a
             // number makes float.Parse throw.
@@ -216,7 +216,7 @@ public class LancementCourse_V2 : MonoBehaviour
             TogglesStarting[CompteurFeu].GetComponent<Toggle>().isOn = true;
 
 
-            if (AppState.Instance.CurrentMode == AppState.AppMode.Playground)
+            if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT)
             {
                 Enum = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
             }
@@ -254,7 +254,7 @@ public class LancementCourse_V2 : MonoBehaviour
 
     public void Update()
     {
-        if(AppState.Instance.CurrentMode != AppState.AppMode.Playground)
+        if(AppState.Instance.CurrentMode != AppState.ModeApp.ENTRAINEMENT)
         {
             uiDirectory.PanelLaunchRaceStartingLights.SetActive(false);
         }
@@ -384,7 +384,7 @@ public class LancementCourse_V2 : MonoBehaviour
         // an old raceReady value.
         MyExchangeMan.MyReceivedMessageRuncheck.Clear();
 
-        if (AppState.Instance.CurrentMode == AppState.AppMode.Playground)
+        if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT)
         {
             if (RetourPosition == false)
             {
@@ -452,7 +452,7 @@ public class LancementCourse_V2 : MonoBehaviour
             uiDirectory.PanelAlertFalseStartSelf.SetActive(true);
 
             //Action de faux départ en competition
-            if (AppState.Instance.CurrentMode != AppState.AppMode.Playground)
+            if (AppState.Instance.CurrentMode != AppState.ModeApp.ENTRAINEMENT)
             {
                 // ReadyWeb is stopped so that a server confirmation arriving afterwards cannot
                 // restart the race timer after the false start.
@@ -540,7 +540,7 @@ public class LancementCourse_V2 : MonoBehaviour
     {
         if(CourseManager.GetOkAllDefine())
         {
-            if (AppState.Instance.CurrentMode == AppState.AppMode.Playground || AppState.Instance.CompetitionRaceJoined)
+            if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT || AppState.Instance.CompetitionRaceJoined)
             {
                 uiDirectory.PanelLaunchRace.SetActive(true);
                 SetQuitRaceButtonActive(true);

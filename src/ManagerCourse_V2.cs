@@ -70,7 +70,7 @@ public class ManagerCourse_V2 : MonoBehaviour {
     public void ResetTrainingDefaultData(){
 
         // Only training resets to the saved race; competition modes keep what they have.
-        if (AppState.Instance.CurrentMode == AppState.ModeApp.TRAINING){
+        if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT){
             AppState.Instance.AppCorrectlyInitialized = true;
             SetupDefaultRaceAndCarto();
         }
@@ -360,7 +360,7 @@ public class ManagerCourse_V2 : MonoBehaviour {
             RaceInfo raceinfo_new = new RaceInfo(NomCourse, "Standard",uiDirectory.DropdownRaceConfigStartMode.captionText.text, LongueurCourse, TempsMaxCourse);
             AppState.Instance.CurrentRaceInfo = raceinfo_new;
             // Only training settings are saved for the next session.
-            if (AppState.Instance.CurrentMode == AppState.ModeApp.TRAINING){
+            if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT){
                 InitFileManager.Instance.SaveDataForNextSession();
             }
 
@@ -486,7 +486,7 @@ public class ManagerCourse_V2 : MonoBehaviour {
     }    
 
     public void EnableEditRaceNameDependingOnAppMode(){
-        if (AppState.Instance.CurrentMode == AppState.ModeApp.TRAINING){
+        if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT){
             // In training the race name is locked and shows the loaded or default name.
             UIDirectory.Instance.InputRaceConfigName.interactable = false;
         }

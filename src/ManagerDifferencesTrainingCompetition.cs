@@ -38,7 +38,7 @@ public class ManagerDifferencesTrainingCompetition : MonoBehaviour
         
         // Every mode change allows carto edits again.
         AppState.Instance.ModifCartoAllowed = true;
-        if (AppState.Instance.CurrentMode == AppState.ModeApp.TRAINING){
+        if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT){
             // training specifics
             UIDirectory.Instance.PanelRaceInfoTraining.SetActive(true);
 
@@ -100,7 +100,7 @@ public class ManagerDifferencesTrainingCompetition : MonoBehaviour
             UIDirectory.Instance.PanelRaceInfoTraining.SetActive(true);
         }
         else{
-            if (AppState.Instance.CurrentMode != AppState.ModeApp.TRAINING){
+            if (AppState.Instance.CurrentMode != AppState.ModeApp.ENTRAINEMENT){
                 ButtonJoinRaceHomeScreen.gameObject.SetActive(true);
                 UIDirectory.Instance.PanelRaceInfoTraining.SetActive(false);
             }

@@ -82,7 +82,7 @@ public class ManagerUIDifferencesConnectionState : MonoBehaviour
         }
         else{
             // In training the info panel stays shown even when no race is joined.
-            if (AppState.Instance.CurrentMode != AppState.ModeApp.TRAINING){
+            if (AppState.Instance.CurrentMode != AppState.ModeApp.ENTRAINEMENT){
                 ButtonJoinRaceBlueButton.gameObject.SetActive(true);
                 UIDirectory.Instance.PanelRaceInfoTraining.SetActive(false);
             }

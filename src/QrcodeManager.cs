@@ -285,7 +285,7 @@ public class QRcode_Manager : MonoBehaviour
     {
         // Status is read before the null check below, so a null scanner throws here rather than
         // reaching the warning.
-        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.Scanner.State.Paused);
+        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
         QrCodeCourse = true;
         if (BarcodeScanner == null)
         {
@@ -495,7 +495,7 @@ public class QRcode_Manager : MonoBehaviour
     IEnumerator displayBarcodeIPraspberry()
     {
         Debug.Log("Pass2");
-        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.Scanner.State.Paused);
+        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
         Debug.Log("Pass3");
         
 
@@ -640,7 +640,7 @@ public class QRcode_Manager : MonoBehaviour
 
     IEnumerator displayBarcode()
     {
-        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.Scanner.State.Paused);
+        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
         GetQR = true;
 
         if (BarcodeScanner == null)

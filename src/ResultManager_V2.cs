@@ -224,14 +224,14 @@ public class ResultManager_V2 : MonoBehaviour
         List<ReceivedMessage> message = new List<ReceivedMessage>();
 
 
-        if (AppState.Instance.CurrentMode != TrainingMode.Training)
+        if (AppState.Instance.CurrentMode != AppState.ModeApp.ENTRAINEMENT)
         {
             message = MyExchangeMan.PrepDataInList(jsonMsg, "racevalues");
 
             MyExchangeMan.PostReady(MyExchangeMan.UrlCeC, message, "racevalues");
         }
 
-        if (AppState.Instance.CurrentMode == TrainingMode.Training)
+        if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT)
         {
             
             // Random.Range with ints excludes the max, so training shows a rank of 1, 2 or 3.
@@ -247,7 +247,7 @@ public class ResultManager_V2 : MonoBehaviour
         }
         uiDirectory.TextResultsRaceName.text = AppState.Instance.CurrentRaceInfo.raceName;
         uiDirectory.TextResultsStopType.text = TypeArr;
-        if (AppState.Instance.CurrentMode != TrainingMode.Training)
+        if (AppState.Instance.CurrentMode != AppState.ModeApp.ENTRAINEMENT)
         {
             uiDirectory.TextResultsRaceLength.text = $"{MyQRmanager.MyCourse.Longueur} m";
         }
@@ -400,7 +400,7 @@ public class ResultManager_V2 : MonoBehaviour
     {
         // Training has no server step, so it goes straight home. Every other mode waits for the
         // replay answer.
-        if (AppState.Instance.CurrentMode == TrainingMode.Training)
+        if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT)
         {
             Debug.Log("RM: entrainement");
             StopAllCoroutines();

@@ -2,11 +2,9 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Timers;
-using UI.Dates;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
-using XCharts;
 using Application = UnityEngine.Application;
 
 /// <summary>

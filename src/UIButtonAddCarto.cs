@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using HandleCarto;
 
 /// <summary>
 /// Opens the add-carto menu with a punch animation per button and closes it by resetting scale and
