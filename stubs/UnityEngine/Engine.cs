@@ -471,7 +471,12 @@ namespace UnityEngine
         {
             if (value == null || value is string || type.IsPrimitive || type.IsEnum || value.GetType().IsPrimitive || value.GetType().IsEnum) return value;
             if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
-            if (value is Events.UnityEventBase) return Activator.CreateInstance(value.GetType());
+            if (value is Events.UnityEventBase ev)
+            {
+                var fresh = (Events.UnityEventBase)Activator.CreateInstance(value.GetType());
+                fresh.m_PersistentCalls = ev.m_PersistentCalls.Select(p => ((Object)CopyValue(p.target, typeof(Object), map), p.method)).ToList();
+                return fresh;
+            }
             if (value is Delegate) return null;
             if (map.TryGetValue(value, out object done)) return done;
             if (value is Array a)

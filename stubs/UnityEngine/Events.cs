@@ -1,8 +1,9 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityEvent<T> with the
-// listeners added at run time. As in Unity, Invoke calls them in order and an exception goes to the
-// caller.
+// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityEvent<T>. Listeners set in
+// the scene (persistent calls, kept by Instantiate and by RemoveAllListeners) run first, then those
+// added at run time. As in Unity, an exception goes to the caller.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -12,6 +13,17 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
+        internal List<(Object target, string method)> m_PersistentCalls = new List<(Object, string)>();
+        /// <summary>A call set in the scene: the target's public method without arguments.</summary>
+        public void AddPersistentCall(Object target, string methodName) => m_PersistentCalls.Add((target, methodName));
+        public int GetPersistentEventCount() => m_PersistentCalls.Count;
+        protected void InvokePersistent()
+        {
+            foreach (var (target, method) in m_PersistentCalls.ToList())
+                if (target != null)
+                    try { target.GetType().GetMethod(method, Type.EmptyTypes).Invoke(target, null); }
+                    catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        }
         public abstract void RemoveAllListeners();
         public abstract int GetListenerCount();
     }
@@ -26,6 +38,7 @@ namespace UnityEngine.Events
         public override int GetListenerCount() => m_Calls.Count;
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction call in m_Calls.ToArray()) call();
         }
     }
@@ -40,6 +53,7 @@ namespace UnityEngine.Events
         public override int GetListenerCount() => m_Calls.Count;
         public void Invoke(T0 arg0)
         {
+            InvokePersistent();
             foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0);
         }
     }
