@@ -353,7 +353,7 @@ public static class AppScene
         course.CartoSetup = edit;
         course.CartoDisplay = display;
         ((SavingCarto)manager[typeof(SavingCarto)]).Cartomanager = display;
-        ((UIButtonAddCarto_V2)manager[typeof(UIButtonAddCarto_V2)]).CartoManager = display;
+        ((UIButtonAddCarto_V2)manager[typeof(UIButtonAddCarto_V2)]).CartoManager = edit;
         ((SavingCarto)manager[typeof(SavingCarto)]).PrefabCartoSave = savedCarto;
         var bluetooth = (Bluetooth_Manager_V2)manager[typeof(Bluetooth_Manager_V2)];
         bluetooth.TakeConfiguration = edit;

@@ -21,6 +21,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "server") return RaceServer.Run(args.Skip(1).ToArray());
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         string server = "http://127.0.0.1:5000/api/", log = null;
@@ -96,6 +97,7 @@ public static class Program
             case "call":
                 return Call(name, arg);
         }
+        if (verb == "click") name = rest;
         GameObject g = Find(name, false);
         if (g == null) return "no active object " + name;
         switch (verb)
@@ -173,14 +175,18 @@ public static class Program
     }
 
     /// <summary>What the scene's inspector wiring does: a public method of the scene's component of
-    /// that type (or of the named object), with at most one argument.</summary>
+    /// that type (the one on object NAME with NAME/TYPE; an active one first), or of the named
+    /// object, with at most one argument.</summary>
     static string Call(string target, string arg)
     {
         int dot = target.LastIndexOf('.');
         if (dot < 0) return "call TYPE.METHOD [ARG]";
-        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-        object receiver = Object.FindObjectsOfType<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Name == typeName)
-            ?? (object)SceneLoader.SceneObjects().FirstOrDefault(g => g.name == typeName);
+        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1), on = null;
+        if (typeName.Contains('/')) (on, typeName) = (typeName.Substring(0, typeName.LastIndexOf('/')), typeName.Substring(typeName.LastIndexOf('/') + 1));
+        object receiver = Object.FindObjectsOfType<MonoBehaviour>(true)
+            .Where(c => c.GetType().Name == typeName && (on == null || c.gameObject == Find(on, true)))
+            .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault()
+            ?? (object)Find(typeName, true);
         if (receiver == null) return "no component or object " + typeName;
         MethodInfo method = receiver.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == (arg == "" ? 0 : 1));

@@ -363,6 +363,7 @@ namespace UnityEngine
             foreach (GameObject root in Roots.ToList())
                 foreach (GameObject g in root.SelfAndDescendants(includeInactive))
                 {
+                    if (!includeInactive && !g.activeInHierarchy) continue;
                     if (type == typeof(GameObject)) { yield return g; continue; }
                     foreach (Component c in g.m_Components)
                         if (type.IsInstanceOfType(c) && !c.m_Destroyed) yield return c;
@@ -383,7 +384,7 @@ namespace UnityEngine
                     }
                 return null;
             }
-            return Roots.SelectMany(r => r.SelfAndDescendants(false)).FirstOrDefault(g => g.name == name);
+            return Roots.SelectMany(r => r.SelfAndDescendants(false)).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
         // ---------------------------------------------------------------- instantiate

@@ -114,13 +114,16 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null && t.gameObject.activeInHierarchy) return c; } return default; }
         public T[] GetComponentsInParent<T>() { var list = new List<T>(); for (Transform t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>()); return list.ToArray(); }
 
-        /// <summary>Depth first, self first; an inactive object and its subtree are skipped unless asked.</summary>
-        internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
+        /// <summary>
+        /// Depth first, self first. The object itself is always searched; an inactive child (one set
+        /// inactive) is skipped with its subtree unless asked.
+        /// </summary>
+        internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive, bool root = true)
         {
-            if (m_Destroyed || (!includeInactive && !activeInHierarchy && !m_IsPrefab) || (!includeInactive && !m_ActiveSelf)) yield break;
+            if (m_Destroyed || (!root && !includeInactive && !m_ActiveSelf)) yield break;
             yield return this;
             foreach (Transform child in transform.m_Children.ToArray())
-                foreach (GameObject g in child.gameObject.SelfAndDescendants(includeInactive))
+                foreach (GameObject g in child.gameObject.SelfAndDescendants(includeInactive, false))
                     yield return g;
         }
 
