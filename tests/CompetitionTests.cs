@@ -9,7 +9,7 @@ public class CompetitionTests
             "call WebExchangeManager.ChoiceModeUser 2", "get TextCurrentModeOnHomeScreen", "get TextWifiName", "get RetourModeWeb",
             "get ButtonJoinRaceHomeScreen", "get ButtonLoadDefaultRace", "get PanelRaceInfoTraining",
             "call WebExchangeManager.ChoiceModeUser 1", "get TextCurrentModeOnHomeScreen", "get TextWifiName", "get RetourModeWeb",
-            "call WebExchangeManager.ChoiceModeUser 0", "get TextCurrentModeOnHomeScreen", "get ButtonJoinRaceHomeScreen", "get ButtonLoadDefaultRace",
+            "call WebExchangeManager.ChoiceModeUser 0", "get TextCurrentModeOnHomeScreen", "get ButtonJoinRaceHomeScreen", "click ButtonOpenAddRaceButtons", "get ButtonLoadDefaultRace",
         }, "--ssid", "Piste");
         Assert.Contains("text=\"COMPETITION TDC\"", a[1]);
         Assert.StartsWith("TextWifiName: active, text=\"\"Piste\"\"", a[2]);
@@ -22,6 +22,6 @@ public class CompetitionTests
         Assert.Contains("text=\"Mode Cloud\"", a[10]);
         Assert.Contains("text=\"ENTRAÎNEMENT\"", a[12]);
         Assert.StartsWith("ButtonJoinRaceHomeScreen: inactive", a[13]);
-        Assert.StartsWith("ButtonLoadDefaultRace: active", a[14]);
+        Assert.StartsWith("ButtonLoadDefaultRace: active", a[15]);
     }
 }
