@@ -544,7 +544,7 @@ public class LancementCourse : MonoBehaviour
 
     private void ControleurCompetition()
     {
-        if (MyQRcodeManager.CompetitionMode)
+        if (MyQRcodeManager.ModeCompetition)
         {
             PushStopButton = true;
             Result.ResetResult();
@@ -633,7 +633,7 @@ public class LancementCourse : MonoBehaviour
         {
             CancelInvoke("Compteur");
         }
-        if (MyQRcodeManager.CompetitionMode)
+        if (MyQRcodeManager.ModeCompetition)
         {
 
             LockerDepart = false;

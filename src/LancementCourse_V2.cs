@@ -585,7 +585,7 @@ public class LancementCourse_V2 : MonoBehaviour
         //Method working on Competition mode
         //Needs to raise when we stop the course to send
         // a meassage to the website
-        if (MyQRcodeManager.CompetitionMode)
+        if (MyQRcodeManager.ModeCompetition)
         {
             PushStopButton = true;
             Result.ResetResult();
@@ -679,7 +679,7 @@ public class LancementCourse_V2 : MonoBehaviour
             CancelInvoke("Compteur");
         }
 
-        if (MyQRcodeManager.CompetitionMode == true)
+        if (MyQRcodeManager.ModeCompetition == true)
         {
             LockerDepart = false;
         }

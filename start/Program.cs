@@ -17,14 +17,15 @@ using Object = UnityEngine.Object;
 public static class Program
 {
     const string Usage = "usage: App [--data DIR] [--log FILE | --log-console] [--server URL] [--api N] [--wifi on|off]\n" +
-        "           [--ssid NAME] [--location on|off] [--refuse PERMISSION[,PERMISSION...]] [--car-name NAME] [--car-mac MAC]";
+        "           [--ssid NAME] [--location on|off] [--refuse PERMISSION[,PERMISSION...]]\n" +
+        "           [--car-name NAME] [--car-mac MAC] [--car-battery MILLIVOLTS] | server [--port N] [--replay 0|1] [--modif-carto true|false]";
 
     public static int Main(string[] args)
     {
         if (args.Length > 0 && args[0] == "server") return RaceServer.Run(args.Skip(1).ToArray());
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        string server = "http://127.0.0.1:5000/api/", log = null;
+        string server = "http://127.0.0.1:5000/api/", log = null, carName = null, carMac = null;
         bool console = false;
         for (int i = 0; i < args.Length; i++)
         {
@@ -40,6 +41,9 @@ public static class Program
                 case "--ssid": Phone.Ssid = "\"" + value + "\""; i++; break;
                 case "--location": Input.location.isEnabledByUser = value != "off"; i++; break;
                 case "--refuse": foreach (string p in value.Split(',')) Phone.Refused.Add(p); i++; break;
+                case "--car-name": carName = value; i++; break;
+                case "--car-mac": carMac = value; i++; break;
+                case "--car-battery": MotorCard.BatteryMillivolts = int.Parse(value); i++; break;
                 default: Console.Error.WriteLine(Usage); return 2;
             }
         }
@@ -47,6 +51,7 @@ public static class Program
         log ??= Path.Combine(Application.persistentDataPath, "app.log");
         Debug.Output = console ? Console.Out : new StreamWriter(log, false) { AutoFlush = true };
 
+        MotorCard.Install(carName, carMac);
         AppScene.Build(server);
         Engine.StartScene();
         Engine.Frame();
