@@ -164,6 +164,7 @@ public static class Program
         if (g.GetComponent<Dropdown>() is Dropdown dropdown)
             parts.Add("value=" + dropdown.value + " options=[" + string.Join("|", dropdown.options.Select(o => o.text + (o.image != null ? "*" : ""))) + "]");
         if (g.GetComponent<Image>() is Image image) parts.Add("sprite=" + (image.sprite != null ? image.sprite.name : "none") + ColourOf(image.color));
+        if (g.GetComponent<UnityEngine.UI.Extensions.UILineRenderer>() is UnityEngine.UI.Extensions.UILineRenderer line) parts.Add("points=" + line.Points.Length);
         if (g.GetComponent<ScrollSnapRect>() is ScrollSnapRect scroll) parts.Add("page=" + scroll.CurrentPage);
         if (g.GetComponent<Selectable>() is Selectable selectable) parts.Add("interactable=" + (selectable.interactable && selectable.enabled).ToString().ToLower());
         return string.Join(", ", parts);
