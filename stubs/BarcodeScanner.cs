@@ -92,10 +92,12 @@ namespace BarcodeScanner.Scanner
             Status = ScannerStatus.Running;
         }
 
+        /// <summary>Stops decoding; the user then takes the code away from the camera.</summary>
         public void Stop()
         {
             m_Callback = null;
             Status = ScannerStatus.Paused;
+            PhoneCamera.Clear();
         }
 
         public void Destroy()

@@ -1,6 +1,6 @@
 // Stand-in for the phone's camera (a device): it sees what the user holds in front of it. The start's
-// `scan TEXT` holds the QR code of TEXT there, drawn with ZXing.Net's writer; otherwise the camera
-// sees a blank grey frame.
+// `scan TEXT` holds the QR code of TEXT there, drawn with ZXing.Net's writer, until the app stops
+// scanning; otherwise the camera sees a blank grey frame.
 using UnityEngine;
 using ZXing;
 using ZXing.QrCode;

@@ -40,3 +40,20 @@ public static class AppSession
 
     public static string Log(string dataDir) => File.ReadAllText(Path.Combine(dataDir, "app.log"));
 }
+
+/// <summary>A session's commands and their answers, looked up by command.</summary>
+public sealed class Session
+{
+    readonly List<string> m_Commands;
+    public readonly string[] Answers;
+
+    public Session(string dataDir, IEnumerable<string> commands, params string[] options)
+    {
+        m_Commands = commands.ToList();
+        Answers = AppSession.Run(dataDir, m_Commands.ToArray(), options);
+    }
+
+    /// <summary>The answer to the nth time this command was typed (1 = the first).</summary>
+    public string this[string command, int occurrence = 1] =>
+        Answers[m_Commands.Select((c, i) => (c, i)).Where(x => x.c == command).Skip(occurrence - 1).First().i];
+}

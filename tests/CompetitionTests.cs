@@ -1,6 +1,31 @@
-// Jobs 4 and 13: the app's mode, and competition through the race server stand-in.
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+
+// Jobs 4 and 13: the app's mode, and competition through the race server stand-in (started here, on
+// a free port); another team of the race is played by the test's own requests.
 public class CompetitionTests
 {
+    const string RaceQr = "scan IdTeam:5;IdRace:3;LibRace:Finale;Longueur:20;TempsMax:5;GoMode:AUTO;RaceCat:DRAG;Temps_rand:1500";
+
+    static readonly HttpClient s_Http = new HttpClient();
+
+    /// <summary>Another team's message to the server, as the app sends its own.</summary>
+    static void Post(RaceServer server, string type, string data) =>
+        s_Http.PostAsync(server.Url + type, new StringContent(JsonSerializer.Serialize(new { err = false, data, msg = type }), Encoding.UTF8, "application/json"))
+            .Result.EnsureSuccessStatusCode();
+
+    static string Team(int team, int race = 3) => "{\"idTeam\":" + team + ",\"idRace\":" + race + "}";
+
+    static string Get(RaceServer server, string query) => s_Http.GetStringAsync(server.Url + query).Result;
+
+    /// <summary>Connected to the car, in cloud mode, joined to race 3 by its QR code, carto sent: the launch screen.</summary>
+    static readonly string[] Joined = CarTests.With(CarTests.Connect,
+        "call Bluetooth_Manager_V2.SetNotif", "call PanelScanQR.SetActive false", "call WebExchangeManager.ChoiceModeUser 1",
+        "click ButtonJoinRaceBlueButton", "wait 0.5", RaceQr, "wait 1", "get RetourNomCourse", "get RetourModeCourse", "get Validation_Button",
+        "call PanelScanQR.SetActive false", "call UIEditCarto.OpenCartoEdit true",
+        "call Bluetooth_Manager_V2.WriteOnDeviceTRAMECONFIGAUTO ToggleSaveAndSendToMotor", "wait 1", "get TextLaunchRaceNameRace");
+
     [Fact]
     public void AppModeShapesTheHomeScreen()
     {
@@ -23,5 +48,117 @@ public class CompetitionTests
         Assert.Contains("text=\"ENTRAÎNEMENT\"", a[12]);
         Assert.StartsWith("ButtonJoinRaceHomeScreen: inactive", a[13]);
         Assert.StartsWith("ButtonLoadDefaultRace: active", a[15]);
+    }
+
+    [Fact]
+    public void CompetitionRaceRankAndReplay()
+    {
+        using var server = RaceServer.Start(0, 1, false);
+        Post(server, "raceqrcode", Team(9));
+        Post(server, "raceready", Team(9));
+        Post(server, "racevalues", "{\"idRace\":3,\"idTeam\":9,\"results\":{\"distance\":20,\"chrono\":9.9,\"timeReact\":0,\"energyConso\":1,\"typeFin\":2}}");
+        var a = new Session(AppSession.NewDataDir(), CarTests.With(Joined,
+            "click ButtonLaunchRaceReady", "wait 1", "get TextLaunchRaceGO", "get ButtonLaunchRaceStop", "wait 6",
+            "click ButtonLaunchRaceEndRaceText", "wait 8", "get TextResultsRank", "get ImageResultsMedalRank", "get ButtonReturn",
+            "call ResultManager_V2.CloseResult", "panels", "call ResultManager_V2.ApplyRunValueOnReplay", "wait 1", "panels"),
+            "--server", server.Url);
+        Assert.Contains("text=\"Finale\"", a["get RetourNomCourse"]);
+        Assert.Contains("text=\"Dragster\"", a["get RetourModeCourse"]);
+        Assert.Contains("interactable=true", a["get Validation_Button"]);
+        Assert.Contains("text=\"Finale\"", a["get TextLaunchRaceNameRace"]);
+        Assert.StartsWith("TextLaunchRaceGO: active", a["get TextLaunchRaceGO"]);
+        Assert.StartsWith("ButtonLaunchRaceStop: active", a["get ButtonLaunchRaceStop"]);
+        Assert.Contains("text=\"1\"", a["get TextResultsRank"]);
+        Assert.DoesNotContain("color=black", a["get ImageResultsMedalRank"]);
+        Assert.Contains("label=\"Rejouer\"", a["get ButtonReturn"]);
+        Assert.Contains("PanelWaitingResp", a["panels"]);
+        Assert.Contains("PanelLaunchRace", a["panels", 2]);
+        Assert.DoesNotContain("PanelResults", a["panels", 2]);
+        // The replay's new race (3 + 1) was joined again.
+        Assert.Contains("\"raceReady\":false", Get(server, "racecheck?idRace=4"));
+        Assert.Contains("\"position\":2", Get(server, "racefinish?idRace=3&idTeam=9"));
+    }
+
+    [Fact]
+    public void FalseStartsAndForcedStop()
+    {
+        using var server = RaceServer.Start(0, 0, false);
+        // Race 3: the other team joined but is not ready; a start before GO is a false start.
+        Post(server, "raceqrcode", Team(9));
+        // Race 4: the other team made a false start.
+        Post(server, "raceqrcode", Team(8, 4));
+        Post(server, "raceready", Team(8, 4));
+        Post(server, "racefalsestart", Team(8, 4));
+        string manual = RaceQr.Replace("GoMode:AUTO", "GoMode:MANUEL");
+        var a = new Session(AppSession.NewDataDir(), CarTests.With(Joined,
+            "click ButtonLaunchRaceReady", "wait 1", "get TextLaunchRaceWAIT", "click ButtonLaunchRaceStart", "get PanelAlertFalseStartSelf",
+            "wait 0.5", "panels").Select(c => c == RaceQr ? manual : c).ToArray(), "--server", server.Url);
+        Assert.StartsWith("TextLaunchRaceWAIT: active", a["get TextLaunchRaceWAIT"]);
+        Assert.StartsWith("PanelAlertFalseStartSelf: active", a["get PanelAlertFalseStartSelf"]);
+        Assert.DoesNotContain("PanelLaunchRace", a["panels"]);
+        Assert.Contains("\"isFalseStart\":true", Get(server, "racefinish?idRace=3&idTeam=9"));
+
+        var b = new Session(AppSession.NewDataDir(), CarTests.With(Joined,
+            "click ButtonLaunchRaceReady", "wait 2", "click ButtonLaunchRaceStop", "wait 1", "get PanelAlertFalseStartOpponent")
+            .Select(c => c == RaceQr ? RaceQr.Replace("IdRace:3", "IdRace:4") : c).ToArray(), "--server", server.Url);
+        Assert.StartsWith("PanelAlertFalseStartOpponent: active", b["get PanelAlertFalseStartOpponent"]);
+        // The forced stop's result: 300 s, stop type 3.
+        Assert.Contains("\"chrono\":300", Get(server, "racefinish?idRace=4&idTeam=5"));
+        Assert.Contains("\"typeFin\":3", Get(server, "racefinish?idRace=4&idTeam=5"));
+    }
+
+    [Fact]
+    public void ServerAddressByQrOrTyped()
+    {
+        using var server = RaceServer.Start(0, 0, false);
+        string address = server.Url.Replace("http://", "").Replace("/api/", "");
+        var a = new Session(AppSession.NewDataDir(), CarTests.With(CarTests.Connect,
+            "call PanelScanQR.SetActive false", "call WebExchangeManager.ChoiceModeUser 2", "call PanelScanQR.SetActive true",
+            "call QRCodeManager_V2.StartCam 2", "wait 0.5", "scan " + address, "wait 1", "get RetourModeWeb", "get ValidationQRcodeRasp",
+            "call PanelScanQR.SetActive false", "type URLEntry " + address, "click ButtonJoinRaceBlueButton", "wait 0.5", RaceQr, "wait 1",
+            "get RetourNomCourse", "get TextRaceInfoTrainingName"), "--server", "http://127.0.0.1:9/api/");
+        Assert.Contains("text=\"Mode Tour\"", a["get RetourModeWeb"]);
+        Assert.Contains("interactable=true", a["get ValidationQRcodeRasp"]);
+        Assert.Contains("text=\"Finale\"", a["get RetourNomCourse"]);
+        Assert.Contains("text=\"Finale\"", a["get TextRaceInfoTrainingName"]);
+        Assert.Contains("\"raceReady\":false", Get(server, "racecheck?idRace=3"));
+    }
+
+    [Fact]
+    public void RaceQrFields()
+    {
+        using var server = RaceServer.Start(0, 0, false);
+        var a = new Session(AppSession.NewDataDir(), CarTests.With(CarTests.Connect,
+            "call PanelScanQR.SetActive false", "call WebExchangeManager.ChoiceModeUser 1", "click ButtonJoinRaceBlueButton", "wait 0.5",
+            "scan IdTeam:7;IdRace:12;LibRace:Grand:Prix;Longueur:12.5;TempsMax:3;GoMode:auto;RaceCat:XYZ;Temps_rand:800", "wait 1",
+            "get RetourNomCourse", "get RetourModeCourse", "get RetourModeDepartCourse", "get RetourLongueurCourse", "get RetourTempsMaxCourse"),
+            "--server", server.Url);
+        Assert.Contains("text=\"GrandPrix\"", a["get RetourNomCourse"]);
+        Assert.Contains("text=\"standard\"", a["get RetourModeCourse"]);
+        Assert.Contains("text=\"Manuel\"", a["get RetourModeDepartCourse"]);
+        Assert.Contains("text=\"12.5\"", a["get RetourLongueurCourse"]);
+        Assert.Contains("text=\"3\"", a["get RetourTempsMaxCourse"]);
+        Assert.Contains("\"raceReady\":false", Get(server, "racecheck?idRace=12"));
+    }
+
+    [Fact]
+    public void ServerRepliesParse()
+    {
+        using var server = RaceServer.Start(0, 1, true);
+        Post(server, "raceqrcode", Team(5));
+        Post(server, "raceready", Team(5));
+        Post(server, "racevalues", "{\"idRace\":3,\"idTeam\":5,\"results\":{\"distance\":15.1,\"chrono\":3.22,\"timeReact\":235,\"energyConso\":8,\"typeFin\":4}}");
+        var check = UnityEngine.JsonUtility.FromJson<ReceivedMessageRacecheck>(Get(server, "racecheck?idRace=3"));
+        Assert.True(check.data.raceReady);
+        Assert.True(check.data.dateStart > 0);
+        var finish = UnityEngine.JsonUtility.FromJson<ReceivedMessageRacefinish>(Get(server, "racefinish?idRace=3&idTeam=5"));
+        Assert.True(finish.data.finished);
+        Assert.False(finish.data.isFalseStart);
+        Assert.Equal(1, finish.data.result.position);
+        Assert.Equal(3.22, finish.data.result.result.chrono);
+        var after = UnityEngine.JsonUtility.FromJson<ReceivedMessageRaceRetry>(Get(server, "raceafter?idRace=3&idTeam=5"));
+        Assert.Equal(1, after.replay);
+        Assert.Equal(4, after.data.IdRace);
+        Assert.True(after.data.flagModifCarto);
     }
 }
