@@ -36,7 +36,12 @@ public static class AppSession
         return lines.Skip(1).ToArray();
     }
 
-    public static string[] Run(string[] commands, params string[] options) => Run(NewDataDir(), commands, options);
+    public static string[] Run(string[] commands, params string[] options)
+    {
+        string dir = NewDataDir();
+        try { return Run(dir, commands, options); }
+        finally { Directory.Delete(dir, true); }
+    }
 
     public static string Log(string dataDir) => File.ReadAllText(Path.Combine(dataDir, "app.log"));
 }
