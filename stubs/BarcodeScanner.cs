@@ -19,7 +19,6 @@ namespace BarcodeScanner
         void Play();
         void Stop();
         void Destroy();
-        bool IsPlaying();
         bool IsReady();
         Vector3 GetEulerAngles();
         bool IsVerticalyMirrored();
@@ -50,7 +49,6 @@ namespace BarcodeScanner
         /// <summary>Stopping the camera also ends what it was shown.</summary>
         public void Stop() { m_Playing = false; PhoneCamera.Clear(); }
         public void Destroy() => Stop();
-        public bool IsPlaying() => m_Playing;
         public bool IsReady() => m_Playing;
         public Vector3 GetEulerAngles() => Vector3.zero;
         public bool IsVerticalyMirrored() => false;
@@ -136,8 +134,6 @@ namespace Wizcorp.Utils.Logger
 {
     public static class Log
     {
-        public static void Info(object message) => UnityEngine.Debug.Log(message);
         public static void Warning(object message) => UnityEngine.Debug.LogWarning(message);
-        public static void Error(object message) => UnityEngine.Debug.LogError(message);
     }
 }

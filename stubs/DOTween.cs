@@ -50,16 +50,12 @@ namespace DG.Tweening
         internal bool m_Killed, m_Playing = true, m_Nested;
         public abstract float Duration { get; }
         internal abstract void Goto(float elapsed);
-        public bool IsActive() => !m_Killed;
-        public bool IsPlaying() => m_Playing && !m_Killed && m_Elapsed < Duration;
         public void Kill(bool complete = false)
         {
             if (m_Killed) return;
             if (complete) Goto(Duration);
             m_Killed = true;
         }
-        public void Complete() => Goto(Duration);
-        public void Pause() => m_Playing = false;
     }
 
     public class Tweener : Tween
@@ -156,7 +152,7 @@ namespace DG.Tweening
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             Vector2 start = default;
-            return new Tweener(duration, () => start = target.sizeDelta, t => target.sizeDelta = start + (endValue - start) * t);
+            return new Tweener(duration, () => start = target.sizeDelta, t => target.sizeDelta = Lerp(start, endValue, t));
         }
     }
 }

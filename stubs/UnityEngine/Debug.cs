@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         /// <summary>Where the log goes; the start points it at a file or at the console.</summary>
         public static TextWriter Output = TextWriter.Null;
-        /// <summary>Called with every line logged (type, text), for whoever watches the log.</summary>
-        public static event Action<LogType, string> Logged;
 
         static void Write(LogType type, object message)
         {
@@ -22,7 +20,6 @@ namespace UnityEngine
                 Output.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
                 Output.Flush();
             }
-            Logged?.Invoke(type, text);
         }
 
         public static void Log(object message) => Write(LogType.Log, message);
@@ -42,6 +39,5 @@ namespace UnityEngine
         /// <summary>Set by Quit; the start's frame loop ends when it is.</summary>
         public static bool QuitRequested;
         public static void Quit() => QuitRequested = true;
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop: the scene's objects, the scripts' lifecycle (Awake,
-// OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), coroutines, Invoke, SendMessage,
+// OnEnable, Start, Update, OnDisable, OnDestroy), coroutines, Invoke, SendMessage,
 // Instantiate and Destroy, and the frame loop in simulated time. A script's exception is logged and
 // the loop goes on, as in Unity.
 using System;
@@ -239,16 +239,15 @@ namespace UnityEngine
             s_Coroutines.Remove(c);
         }
 
-        static bool Ready(Coroutine c, bool endOfFrame)
+        static bool Ready(Coroutine c)
         {
             if (c.m_Done) return false;
             switch (c.m_Wait)
             {
-                case WaitForEndOfFrame _: return endOfFrame;
-                case WaitForSeconds _: return !endOfFrame && Time.s_Time >= c.m_ResumeTime;
-                case Coroutine other: return !endOfFrame && other.m_Done;
-                case AsyncOperation op: return !endOfFrame && op.isDone;
-                default: return !endOfFrame && Time.frameCount >= c.m_ResumeFrame;
+                case WaitForSeconds _: return Time.s_Time >= c.m_ResumeTime;
+                case Coroutine other: return other.m_Done;
+                case AsyncOperation op: return op.isDone;
+                default: return Time.frameCount >= c.m_ResumeFrame;
             }
         }
 
@@ -261,7 +260,7 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- the frame
 
-        /// <summary>One frame of 20 ms: devices, messages, Start, Update, Invoke, coroutines, LateUpdate, destroys.</summary>
+        /// <summary>One frame of 20 ms: devices, messages, Start, Update, Invoke, coroutines, destroys.</summary>
         public static void Frame()
         {
             Time.frameCount++;
@@ -301,10 +300,7 @@ namespace UnityEngine
                 if (!found) Debug.LogError("Trying to Invoke method: " + i.Owner.GetType().Name + "." + i.Method + " couldn't be called.");
             }
 
-            foreach (Coroutine c in s_Coroutines.ToList()) if (Ready(c, false)) Step(c);
-            foreach (MonoBehaviour b in ordered)
-                if (b.m_Started && b.isActiveAndEnabled && !b.m_Destroyed) Call(b, "LateUpdate");
-            foreach (Coroutine c in s_Coroutines.ToList()) if (Ready(c, true)) Step(c);
+            foreach (Coroutine c in s_Coroutines.ToList()) if (Ready(c)) Step(c);
 
             foreach (var d in s_ToDestroy.Where(d => d.time <= Time.s_Time).ToList())
             {
@@ -417,7 +413,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
         {
-            var copy = new GameObject(source.name) { m_ActiveSelf = source.m_ActiveSelf, tag = source.tag, layer = source.layer };
+            var copy = new GameObject(source.name) { m_ActiveSelf = source.m_ActiveSelf };
             map[source] = copy;
             var srt = (RectTransform)source.transform;
             var rt = (RectTransform)copy.transform;

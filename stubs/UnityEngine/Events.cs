@@ -9,14 +9,12 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
         internal List<(Object target, string method)> m_PersistentCalls = new List<(Object, string)>();
         /// <summary>A call set in the scene: the target's public method without arguments.</summary>
         public void AddPersistentCall(Object target, string methodName) => m_PersistentCalls.Add((target, methodName));
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
         protected void InvokePersistent()
         {
             foreach (var (target, method) in m_PersistentCalls.ToList())
@@ -25,7 +23,6 @@ namespace UnityEngine.Events
                     catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
         }
         public abstract void RemoveAllListeners();
-        public abstract int GetListenerCount();
     }
 
     [Serializable]
@@ -33,9 +30,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
         public override void RemoveAllListeners() => m_Calls.Clear();
-        public override int GetListenerCount() => m_Calls.Count;
         public void Invoke()
         {
             InvokePersistent();
@@ -48,9 +43,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
         public override void RemoveAllListeners() => m_Calls.Clear();
-        public override int GetListenerCount() => m_Calls.Count;
         public void Invoke(T0 arg0)
         {
             InvokePersistent();

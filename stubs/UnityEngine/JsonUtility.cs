@@ -35,8 +35,6 @@ namespace UnityEngine
             return target;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Fill(objectToOverwrite, Parse(json));
-
         static JsonElement Parse(string json)
         {
             JsonElement root;

@@ -13,8 +13,6 @@ namespace UnityEngine
         internal bool m_Awoken, m_Started, m_EnabledNotified;
         internal int m_Order;
 
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
@@ -32,9 +30,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Engine.Invokes.RemoveAll(i => i.Owner == this);
         public void CancelInvoke(string methodName) => Engine.Invokes.RemoveAll(i => i.Owner == this && i.Method == methodName);
-        public bool IsInvoking() => Engine.Invokes.Any(i => i.Owner == this);
         public bool IsInvoking(string methodName) => Engine.Invokes.Any(i => i.Owner == this && i.Method == methodName);
     }
 
@@ -58,8 +54,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -72,8 +66,7 @@ namespace UnityEngine
     public sealed class WaitForSecondsRealtime : CustomYieldInstruction
     {
         readonly double m_End;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; m_End = Time.realtimeSinceStartup + time - 1e-6; }
+        public WaitForSecondsRealtime(float time) { m_End = Time.realtimeSinceStartup + time - 1e-6; }
         public override bool keepWaiting => Time.realtimeSinceStartup < m_End;
     }
 
@@ -84,28 +77,13 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting => m_Predicate();
-    }
-
     /// <summary>An operation done in the background; it is seen done at the start of a frame.</summary>
     public class AsyncOperation : YieldInstruction
     {
         internal Task m_Task;
         internal bool m_Done;
-        public event Action<AsyncOperation> completed;
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        internal void Finish()
-        {
-            m_Done = true;
-            completed?.Invoke(this);
-        }
+        internal void Finish() => m_Done = true;
     }
 
     /// <summary>Simulated time: each frame lasts 20 ms.</summary>
@@ -115,12 +93,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
         internal static double s_Time;
         public static float time => (float)s_Time;
-        public static float unscaledTime => (float)s_Time;
-        public static float timeSinceLevelLoad => (float)s_Time;
         public static float realtimeSinceStartup => (float)s_Time;
         public static float deltaTime => FrameLength;
-        public static float unscaledDeltaTime => FrameLength;
-        public static float fixedDeltaTime { get; set; } = FrameLength;
-        public static float timeScale { get; set; } = 1f;
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine.Networking
     {
         internal byte[] m_Data;
         public byte[] data => m_Data;
-        public string contentType { get; set; }
         public void Dispose() { }
     }
 
@@ -27,7 +26,6 @@ namespace UnityEngine.Networking
         internal byte[] m_Data;
         public byte[] data => m_Data;
         public string text => m_Data == null ? null : Encoding.UTF8.GetString(m_Data);
-        public bool isDone { get; internal set; }
         public void Dispose() { }
     }
 
@@ -53,12 +51,9 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; }
-        public bool isDone { get; private set; }
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
@@ -67,15 +62,7 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
 
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var request = new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));
-            request.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded");
-            return request;
-        }
-
         public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
-        public string GetResponseHeader(string name) => null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -84,8 +71,6 @@ namespace UnityEngine.Networking
             Engine.AddPending(op);
             return op;
         }
-
-        public UnityWebRequestAsyncOperation Send() => SendWebRequest();
 
         async Task Run()
         {
@@ -103,7 +88,7 @@ namespace UnityEngine.Networking
                 using HttpResponseMessage response = await s_Client.SendAsync(message, cts.Token);
                 responseCode = (long)response.StatusCode;
                 byte[] body = await response.Content.ReadAsByteArrayAsync();
-                if (downloadHandler != null) { downloadHandler.m_Data = body; downloadHandler.isDone = true; }
+                if (downloadHandler != null) downloadHandler.m_Data = body;
                 if (responseCode >= 400)
                 {
                     result = Result.ProtocolError;
@@ -116,10 +101,8 @@ namespace UnityEngine.Networking
                 result = Result.ConnectionError;
                 error = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
             }
-            isDone = true;
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 }
