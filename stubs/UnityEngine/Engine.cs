@@ -366,22 +366,8 @@ namespace UnityEngine
                 }
         }
 
-        internal static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                string path = name.TrimStart('/');
-                string first = path.Split('/')[0];
-                foreach (GameObject root in Roots)
-                    if (root.name == first && root.activeInHierarchy)
-                    {
-                        Transform t = path == first ? root.transform : root.transform.Find(path.Substring(first.Length + 1));
-                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                    }
-                return null;
-            }
-            return Roots.SelectMany(r => r.SelfAndDescendants(false)).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
+        internal static GameObject Find(string name) =>
+            Roots.SelectMany(r => r.SelfAndDescendants(false)).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
         // ---------------------------------------------------------------- instantiate
 

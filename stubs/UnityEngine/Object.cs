@@ -107,7 +107,7 @@ namespace UnityEngine
         }
 
 
-        /// <summary>Finds an active object by name, or by path "A/B" from a root.</summary>
+        /// <summary>Finds an active object by name.</summary>
         public static GameObject Find(string name) => Engine.Find(name);
     }
 

@@ -84,12 +84,15 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         bool m_IsOn;
-        public bool isOn { get => m_IsOn; set => Set(value, true); }
-        void Set(bool value, bool notify)
+        public bool isOn
         {
-            if (m_IsOn == value) return;
-            m_IsOn = value;
-            if (notify) onValueChanged.Invoke(m_IsOn);
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(m_IsOn);
+            }
         }
     }
 
@@ -99,17 +102,17 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         float m_Min, m_Max = 1f, m_Value;
         bool m_Whole;
-        public float minValue { get => m_Min; set { m_Min = value; Set(m_Value, true); } }
-        public float maxValue { get => m_Max; set { m_Max = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get => m_Whole; set { m_Whole = value; Set(m_Value, true); } }
-        public float value { get => m_Value; set => Set(value, true); }
-        void Set(float input, bool notify)
+        public float minValue { get => m_Min; set { m_Min = value; Set(m_Value); } }
+        public float maxValue { get => m_Max; set { m_Max = value; Set(m_Value); } }
+        public bool wholeNumbers { get => m_Whole; set { m_Whole = value; Set(m_Value); } }
+        public float value { get => m_Value; set => Set(value); }
+        void Set(float input)
         {
             float v = Mathf.Clamp(input, Mathf.Min(m_Min, m_Max), Mathf.Max(m_Min, m_Max));
             if (m_Whole) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
-            if (notify) onValueChanged.Invoke(v);
+            onValueChanged.Invoke(v);
         }
     }
 
@@ -120,13 +123,16 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         string m_Text = "";
-        public string text { get => m_Text; set => Set(value, true); }
-        void Set(string value, bool notify)
+        public string text
         {
-            value ??= "";
-            if (m_Text == value) return;
-            m_Text = value;
-            if (notify) onValueChanged.Invoke(value);
+            get => m_Text;
+            set
+            {
+                value ??= "";
+                if (m_Text == value) return;
+                m_Text = value;
+                onValueChanged.Invoke(value);
+            }
         }
     }
 
@@ -149,14 +155,17 @@ namespace UnityEngine.UI
         List<OptionData> m_Options = new List<OptionData>();
         public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
         int m_Value;
-        public int value { get => m_Value; set => Set(value, true); }
-        void Set(int input, bool notify)
+        public int value
         {
-            int v = Mathf.Clamp(input, 0, Math.Max(0, m_Options.Count - 1));
-            if (m_Value == v) return;
-            m_Value = v;
-            RefreshShownValue();
-            if (notify) onValueChanged.Invoke(v);
+            get => m_Value;
+            set
+            {
+                int v = Mathf.Clamp(value, 0, Math.Max(0, m_Options.Count - 1));
+                if (m_Value == v) return;
+                m_Value = v;
+                RefreshShownValue();
+                onValueChanged.Invoke(v);
+            }
         }
         public void RefreshShownValue()
         {
