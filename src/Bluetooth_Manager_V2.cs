@@ -1883,9 +1883,9 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
         //copy the value from the degfined  starter color to the color for the stop
         PARAM.COLOR_ENDLINE = PARAM.COLOR_STARTLINE;
 
-        // The stored max duration is used only when both bytes are non-zero. A value such as 256
-        // (1, 0) falls back to the default 19, 136, which is 5000.
-        if(maxDuration[0] != 0 && maxDuration[1] != 0)
+        // The stored max duration is used when it is set (non-zero); else the default 19, 136,
+        // which is 5000.
+        if(maxDuration[0] != 0 || maxDuration[1] != 0)
         {
             PARAM.MAX_DURATION_COURSE[0] = maxDuration[0];
             PARAM.MAX_DURATION_COURSE[1] = maxDuration[1];
@@ -2094,7 +2094,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
 
             //Length of the racetrack
-            if (maxLength[0] != 0 && maxLength[1] != 0)
+            if (maxLength[0] != 0 || maxLength[1] != 0)
             {
                 PARAM.RACETRACK_LENGTH[0] = maxLength[0];
                 PARAM.RACETRACK_LENGTH[1] = maxLength[1];
@@ -2179,7 +2179,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             PARAM.COLOR_ENDLINE = PARAM.COLOR_STARTLINE;
 
 
-            if (maxDuration[0] != 0 && maxDuration[1] != 0)
+            if (maxDuration[0] != 0 || maxDuration[1] != 0)
             {
                 PARAM.MAX_DURATION_COURSE[0] = maxDuration[0];
                 PARAM.MAX_DURATION_COURSE[1] = maxDuration[1];

@@ -594,7 +594,6 @@ public class LancementCourse_V2 : MonoBehaviour
         // Stops the time-limit coroutine so the end-of-race buttons do not show up after a manual
         // stop.
         StopCoroutine(Mycorout);
-        Mycorout.Reset();
     }
 
     void StopCourse()

@@ -74,7 +74,7 @@ public class CarTests
             "get PanelAlertValueDiameter", "get PanelAlertValueDentsCouronne", "get NombreDentsAxeTitle", "get PanelConfigMoteur",
             "type WheelDiameter 28.8", "type NumberDentPignon 15", "type NumberDentAxe 45", "pick MotricityType 1",
             "call Bluetooth_Manager_V2.ControlValue", "get PanelConfigMoteur", "call PanelConfigRace.SetActive true",
-            "type InputRaceConfigRaceLength 20", "type InputRaceConfigRaceMaxTime 8", "call ManagerCourse_V2.EndButtonFuction",
+            "type InputRaceConfigRaceLength 12.8", "type InputRaceConfigRaceMaxTime 5.12", "call ManagerCourse_V2.EndButtonFuction",
             "call UIEditCarto.OpenCartoEdit true", "call Bluetooth_Manager_V2.WriteOnDeviceTRAMECONFIGAUTO ToggleSaveAndSendToMotor"));
         Assert.StartsWith("PanelAlertValueDiameter: active", a[8]);
         Assert.StartsWith("PanelAlertValueDentsCouronne: active", a[9]);
@@ -82,9 +82,9 @@ public class CarTests
         Assert.StartsWith("PanelConfigMoteur: active", a[11]);
         Assert.StartsWith("PanelConfigMoteur: inactive", a[17]);
         // The 0x21 frame as the card read it: the race, the engine settings and the carto's zones
-        // (the default carto's zones rescaled from 5 s to the race's 8 s).
-        Assert.Contains("configuration stored: track 2000 cm, wheel 28.8 mm, gears 15/45, vehicle 5, race 1, period 20 ms, colours 4/4/4/4, max 8000 ms, speeds 1500..1200, " +
-            "zones 240cm/s*1600ms 480cm/s*1600ms 720cm/s*1600ms 960cm/s*1600ms 1200cm/s*1600ms", AppSession.Log(data));
+        // (the default carto's zones rescaled from 5 s to the race's 5.12 s; 1280 cm and 5120 ms each have a zero byte).
+        Assert.Contains("configuration stored: track 1280 cm, wheel 28.8 mm, gears 15/45, vehicle 5, race 1, period 20 ms, colours 4/4/4/4, max 5120 ms, speeds 1500..1200, " +
+            "zones 240cm/s*1024ms 480cm/s*1024ms 720cm/s*1024ms 960cm/s*1024ms 1200cm/s*1024ms", AppSession.Log(data));
     }
 
     [Fact]
