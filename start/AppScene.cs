@@ -246,17 +246,18 @@ public static class AppScene
         "ButtonReturn", "PanelColourPicker",
     };
 
-    // The managers, each on its own object, in the scene's order: the singletons run first, and
-    // StartAppGestion_V2 last, as it sets the panels for the start of the day.
+    // The managers, each on its own object, in the scene's order: the singletons run first, then
+    // StartAppGestion_V2, which sets the panels for the start of the day, so that each manager's
+    // Start then shows what its mode needs.
     static readonly Type[] Managers =
     {
-        typeof(AppState), typeof(UIDirectory), typeof(InitFileManager), typeof(InitFileContent),
+        typeof(AppState), typeof(UIDirectory), typeof(InitFileManager), typeof(StartAppGestion_V2), typeof(InitFileContent),
         typeof(ManagerCourse_V2), typeof(WebExchangeManager), typeof(Bluetooth_Manager_V2), typeof(QRCodeManager_V2),
         typeof(LancementCourse_V2), typeof(ResultManager_V2), typeof(SavingCarto), typeof(saving_scene),
         typeof(ManagerDifferencesTrainingCompetition), typeof(ManagerUIDifferencesConnectionState),
         typeof(BTNameAndStatusManager), typeof(ManagerUiConnected), typeof(ManagerWifiInfo), typeof(TextUI_V2),
         typeof(OpenMenu_V2), typeof(UIButtonAddCarto_V2), typeof(UIButtonCreateCourse_V2), typeof(UIEditCarto),
-        typeof(Asking_Permission), typeof(PinToSafeArea), typeof(StartAppGestion_V2),
+        typeof(Asking_Permission), typeof(PinToSafeArea),
     };
 
     static readonly Dictionary<string, Type> Types = typeof(AppState).Assembly.GetTypes()

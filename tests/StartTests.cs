@@ -37,12 +37,15 @@ public class StartTests
         string[] a = AppSession.Run(data, new[]
         {
             "get TextRaceInfoTrainingName", "get TextRaceInfoTrainingRaceLength", "get TextRaceInfoTrainingRaceMaxTime",
-            "get TextRaceInfoTrainingStartMode",
+            "get TextRaceInfoTrainingStartMode", "get PanelCartoDisplay",
         });
+        Assert.StartsWith("TextRaceInfoTrainingName: active", a[0]);
         Assert.Contains("text=\"Sprint\"", a[0]);
+        Assert.StartsWith("TextRaceInfoTrainingRaceLength: active", a[1]);
         Assert.Contains("text=\"30 m\"", a[1]);
         Assert.Contains("text=\"5 s\"", a[2]);
         Assert.Contains("text=\"Auto\"", a[3]);
+        Assert.StartsWith("PanelCartoDisplay: active", a[4]);
     }
 
     [Fact]
@@ -51,14 +54,17 @@ public class StartTests
         string[] a = AppSession.Run(new[]
         {
             "get TextHintRace", "call AnimationControl_V2.PlayAnime", "call AnimationControl_V2.Passer", "panels",
-            "get TextHintRace", "get ArrowHintCarto", "click ButtonOpenMenu", "get PanelScrollView",
+            "get TextHintRace", "call PanelRaceInfoTraining.SetActive false", "call PanelCartoDisplay.SetActive false",
+            "call AnimationControl_V2.FunctionShowIndicIf", "get TextHintRace", "get ArrowHintCarto", "click ButtonOpenMenu", "get PanelScrollView",
         });
         Assert.Contains("inactive", a[0]);
         Assert.DoesNotContain("PanelTuto", a[3]);
         Assert.Contains("PanelScrollView", a[3]);
-        Assert.StartsWith("TextHintRace: active", a[4]);
-        Assert.StartsWith("ArrowHintCarto: active", a[5]);
-        Assert.Contains("page=1", a[7]);
+        // The hints show only where no race or carto is shown.
+        Assert.Contains("inactive", a[4]);
+        Assert.StartsWith("TextHintRace: active", a[8]);
+        Assert.StartsWith("ArrowHintCarto: active", a[9]);
+        Assert.Contains("page=1", a[11]);
     }
 
     [Fact]
