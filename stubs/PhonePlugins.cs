@@ -9,8 +9,6 @@ using UnityEngine;
 /// <summary>The share sheet: reports the files shared; a file that does not exist fails visibly.</summary>
 public class NativeShare
 {
-    /// <summary>Every share made, as the list of its files.</summary>
-    public static readonly List<string> Shared = new List<string>();
     readonly List<string> m_Files = new List<string>();
 
     public NativeShare AddFile(string filePath, string mime = null)
@@ -27,7 +25,6 @@ public class NativeShare
                 Debug.LogError("NativeShare: file does not exist: " + f);
                 return;
             }
-        Shared.Add(string.Join(";", m_Files));
         Debug.Log("NativeShare: sharing " + string.Join(", ", m_Files));
     }
 }

@@ -39,7 +39,6 @@ public sealed class RaceServer : IDisposable
 
     /// <summary>Base URL, like http://127.0.0.1:5123/api/</summary>
     public string Url { get; }
-    public int Port { get; }
     /// <summary>raceafter's replay decision: 0 = none, 1 = replay (to race N+1).</summary>
     public int Replay { get; set; }
     /// <summary>raceafter's flagModifCarto.</summary>
@@ -49,7 +48,6 @@ public sealed class RaceServer : IDisposable
 
     RaceServer(int port, int replay, bool modifCarto)
     {
-        Port = port;
         Replay = replay;
         ModifCarto = modifCarto;
         Url = $"http://127.0.0.1:{port}/api/";
@@ -72,9 +70,6 @@ public sealed class RaceServer : IDisposable
             catch (HttpListenerException) when (attempt < 5) { }
         }
     }
-
-    /// <summary>Sets a race's label (the app never sends it; the default is "Course N").</summary>
-    public void SetLabel(int idRace, string label) { lock (_lock) Get(idRace).Label = label; }
 
     public void Stop() { try { _listener.Close(); } catch (ObjectDisposedException) { } }
     public void Dispose() => Stop();

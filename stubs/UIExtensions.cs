@@ -12,8 +12,6 @@ namespace UnityEngine.UI.Extensions
         /// <summary>The line's points; the scripts also write this field directly.</summary>
         public Vector2[] m_points = new Vector2[0];
         public Vector2[] Points { get => m_points; set => m_points = value ?? new Vector2[0]; }
-        public float LineThickness { get; set; } = 2;
-        public bool RelativeSize { get; set; }
         public float Resoloution { get; set; }
         public float minWidth => 0;
         public float minHeight => 0;
@@ -21,13 +19,11 @@ namespace UnityEngine.UI.Extensions
 
     public class UILineConnector : UIBehaviour
     {
-        public RectTransform[] transforms = new RectTransform[0];
     }
 }
 
 public class ScrollSnapRect : UIBehaviour
 {
-    public int startingPage;
     /// <summary>The page the view shows (moved to by LerpToPage).</summary>
     public int CurrentPage { get; private set; }
     /// <summary>Moves to a page of the ScrollRect's content; a page outside it is ignored.</summary>
@@ -36,6 +32,4 @@ public class ScrollSnapRect : UIBehaviour
         RectTransform content = GetComponent<ScrollRect>()?.content;
         if (aPageIndex >= 0 && content != null && aPageIndex < content.childCount) CurrentPage = aPageIndex;
     }
-    public void NextScreen() => LerpToPage(CurrentPage + 1);
-    public void PreviousScreen() => LerpToPage(CurrentPage - 1);
 }

@@ -20,14 +20,12 @@ namespace UnityEngine
         public static int ApiLevel = 30;
         /// <summary>WifiManager.WIFI_STATE_*: 1 disabled, 3 enabled.</summary>
         public static int WifiState = 3;
-        public static string Ssid = "\"CeC-Tour\"";
+        public static string Ssid = "\"Atelier\"";
         public static string PackageName = "com.app.robotcar";
         /// <summary>Permissions the user refuses when asked; every other one is granted when asked.</summary>
         public static readonly HashSet<string> Refused = new HashSet<string>();
         /// <summary>Permissions granted so far.</summary>
         public static readonly HashSet<string> Granted = new HashSet<string>();
-        /// <summary>The settings screens the app opened (the last intent's action and data).</summary>
-        public static readonly List<string> ActivitiesStarted = new List<string>();
 
         /// <summary>Java classes by name: a factory for new objects and a holder of static members.</summary>
         public static readonly Dictionary<string, Func<object[], object>> Classes = new Dictionary<string, Func<object[], object>>();
@@ -60,7 +58,6 @@ namespace UnityEngine
             public void startActivity(object intent)
             {
                 var i = (Intent)intent;
-                ActivitiesStarted.Add(i.Action + " " + i.Data);
                 Debug.Log("Phone: startActivity " + i.Action + " " + i.Data);
             }
         }
@@ -132,7 +129,6 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) => Wrap<T>(Invoke(methodName, args));
         public T Get<T>(string fieldName) => Wrap<T>(Read(fieldName));
         public T GetStatic<T>(string fieldName) => Wrap<T>(Read(fieldName));
-        public void CallStatic(string methodName, params object[] args) => Invoke(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => Wrap<T>(Invoke(methodName, args));
         public void Dispose() { }
     }
@@ -161,10 +157,7 @@ namespace UnityEngine.Android
     public struct Permission
     {
         public const string Camera = "android.permission.CAMERA";
-        public const string Microphone = "android.permission.RECORD_AUDIO";
         public const string FineLocation = "android.permission.ACCESS_FINE_LOCATION";
-        public const string CoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
-        public const string ExternalStorageRead = "android.permission.READ_EXTERNAL_STORAGE";
         public const string ExternalStorageWrite = "android.permission.WRITE_EXTERNAL_STORAGE";
 
         public static bool HasUserAuthorizedPermission(string permission) => Phone.Granted.Contains(permission);

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -16,14 +16,12 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         Color32[] m_Pixels;
-        public TextureFormat format { get; }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
             this.height = height;
-            format = textureFormat;
             m_Pixels = new Color32[width * height];
         }
 
@@ -99,9 +97,5 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.SceneManagement
 {
-    /// <summary>One scene only: the one the start builds. Loading another scene is reported, not done.</summary>
-    public static class SceneManager
-    {
-        public static void LoadScene(string sceneName) => Debug.LogWarning("SceneManager.LoadScene(" + sceneName + "): this app has one scene.");
-    }
+    // Named by the scripts' usings only: the app has one scene, the one the start builds.
 }

@@ -24,7 +24,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         internal byte[] m_Data;
-        public byte[] data => m_Data;
         public string text => m_Data == null ? null : Encoding.UTF8.GetString(m_Data);
         public void Dispose() { }
     }
@@ -47,7 +46,6 @@ namespace UnityEngine.Networking
         public string method { get; set; } = "GET";
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public int timeout { get; set; }
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public Result result { get; private set; }
@@ -84,7 +82,7 @@ namespace UnityEngine.Networking
                 }
                 foreach (var h in m_Headers)
                     if (h.Key != "Content-Type") message.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout > 0 ? timeout : 20));
+                using var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(20));
                 using HttpResponseMessage response = await s_Client.SendAsync(message, cts.Token);
                 responseCode = (long)response.StatusCode;
                 byte[] body = await response.Content.ReadAsByteArrayAsync();

@@ -145,15 +145,13 @@ namespace UnityEngine.UI
             public Sprite image { get; set; }
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
         public Text captionText { get; set; }
         public Text itemText { get; set; }
         List<OptionData> m_Options = new List<OptionData>();
-        public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
+        public List<OptionData> options => m_Options;
         int m_Value;
         public int value
         {
