@@ -1276,12 +1276,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
         {
             Tester.Call("Logger", 5);
 
-            // A chunk whose text already appears in the frame being built is not appended again,
-            // so a repeated notification does not grow the frame.
-            if (TrameMesure[CounterOfreceivedTrame].Contains(Value) == false)
-            {
-                TrameMesure[CounterOfreceivedTrame] += Value;
-            }
+            TrameMesure[CounterOfreceivedTrame] += Value;
 
 
 
@@ -1319,11 +1314,10 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                         // block with a non-zero number is stored.
                         if ((localBuffer[0] * 256 + localBuffer[1]) != 0 || o == 0)
                         {
-                            // A new ForceReceptionResultat coroutine starts for every stored
-                            // block. Each one waits 5 s and then processes the race only if
-                            // CurrentlyReceivingTrameMesure is still true. Once any path finishes
-                            // the race and clears that flag, the other pending coroutines only
-                            // log.
+                            // ForceReceptionResultat restarts on every stored block, so it
+                            // processes the race only after 5 s with no new block while
+                            // CurrentlyReceivingTrameMesure is still true.
+                            StopCoroutine("ForceReceptionResultat");
                             StartCoroutine("ForceReceptionResultat");
 
                             Stockage_MesureONERace.Add(localBuffer.ToArray());
@@ -1638,10 +1632,13 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                 else
                 {
                     // On a CRC mismatch the received and computed CRC bytes are shown in
-                    // Container, and the negative acknowledgement F1 is sent.
+                    // Container, the frame is dropped so that the resent one starts afresh, and
+                    // the negative acknowledgement F1 is sent.
                     GameObject BoutonCrc = new GameObject();
                     Text ShowCrc = Instantiate(TextPrefab, Container.transform).GetComponent<Text>();
                     ShowCrc.text = "not the good CrC:" + Trame_ENVOIE.ucCrcHigh + "!=" + NowTryParse[NowTryParse.Count - 3] + ", " + Trame_ENVOIE.ucCrcLow + "!=" + NowTryParse[NowTryParse.Count - 2];
+                    TrameMesure.RemoveAt(CounterOfreceivedTrame);
+                    CounterLoopRead = 0;
 
                     IEnumerator Count10 = WriteOnDeviceTRAMEMESURENOK2();
                     StartCoroutine(Count10);

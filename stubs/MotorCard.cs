@@ -31,7 +31,7 @@ public static class MotorCard
     /// <summary>Largest notification, in bytes.</summary>
     public const int NotificationSize = 20;
     /// <summary>The measures go in at most this many frames, so that the transfer ends well within
-    /// the 5 s the app gives it (one frame every 0.26 s or so: its F0 comes 0.2 s after a frame).</summary>
+    /// the 5 s the app waits for each (one frame every 0.26 s or so: its F0 comes 0.2 s after a frame).</summary>
     public const int MaxMeasureFrames = 12;
     /// <summary>How many times a frame is sent again on F1 before the card gives up.</summary>
     public const int MaxResends = 3;
@@ -135,18 +135,17 @@ public static class MotorCard
     /// <summary>
     /// Cuts a frame into notifications of at most 20 bytes the way the app can put them together
     /// again: one after the first must not start with A3 or F0 (the app would read it as a frame of
-    /// its own or as the acknowledgement of a configuration), must not repeat text already received
-    /// for the frame (the app drops it), and the last one must not be a single byte (the app checks
-    /// the frame when one byte short). A notification is made shorter when one of these would happen.
+    /// its own or as the acknowledgement of a configuration), and the last one must not be a single
+    /// byte (the app checks the frame when one byte short). A notification is made shorter when one
+    /// of these would happen.
     /// </summary>
     static List<byte[]> Notifications(byte[] frame)
     {
         var parts = new List<byte[]>();
-        string received = "";
         for (int at = 0; at < frame.Length;)
         {
             int longest = Math.Min(NotificationSize, frame.Length - at), size = longest;
-            while (size > 0 && !Fits(frame, at, size, received)) size--;
+            while (size > 0 && !Fits(frame, at, size)) size--;
             if (size == 0)
             {
                 Debug.LogWarning("MotorCard: no notification size fits at byte " + at + " of the frame");
@@ -154,21 +153,16 @@ public static class MotorCard
             }
             byte[] part = frame.Skip(at).Take(size).ToArray();
             parts.Add(part);
-            received += Hex(part);
             at += size;
         }
         return parts;
     }
 
-    /// <summary>Whether a notification of that size can go, and the rest of the frame too when it
-    /// fits in the last one.</summary>
-    static bool Fits(byte[] frame, int at, int size, string received)
+    /// <summary>Whether a notification of that size can go.</summary>
+    static bool Fits(byte[] frame, int at, int size)
     {
         int rest = frame.Length - at - size;
-        if (rest == 1 || rest > 0 && (frame[at + size] == Trame.HEADER || frame[at + size] == 0xF0)) return false;
-        string part = Hex(frame.Skip(at).Take(size).ToArray());
-        if (at > 0 && received.Contains(part)) return false;
-        return rest == 0 || rest > NotificationSize || !(received + part).Contains(Hex(frame.Skip(at + size).ToArray()));
+        return !(rest == 1 || rest > 0 && (frame[at + size] == Trame.HEADER || frame[at + size] == 0xF0));
     }
 
     // ---------------------------------------------------------------- what the card receives
@@ -543,9 +537,7 @@ public static class MotorCard
         }
 
         /// <summary>Noise that differs for any 2 × amplitude + 1 samples in a row. Accelerometer Y,
-        /// gyroscope Z and magnetometer Y carry it: with the number and the time, any 16 bytes of a
-        /// frame then hold a value no other sample of the frame has, so no notification repeats text
-        /// the app already received for the frame (it would drop it).</summary>
+        /// gyroscope Z and magnetometer Y carry it.</summary>
         int Spread(int multiplier, int amplitude) => Index * multiplier % (2 * amplitude + 1) - amplitude;
 
         public byte[] Encode()
