@@ -67,8 +67,8 @@ public class TRAME_CONFIG {
                               "0x" + System.Convert.ToString(WHEEL_DIAMETER[0], 16) + "0x" + System.Convert.ToString(WHEEL_DIAMETER[1], 16) + "0x" + System.Convert.ToString(DENT_PIGNON_MOTOR_NBR, 16) +
                               "0x" + System.Convert.ToString(DENT_COURONNE_AXEROUE_NBR, 16) +
                               "0x" + System.Convert.ToString(CONFIG_VEHICULE, 16) +
-                              "0x" + System.Convert.ToString(RACETRACK_LENGTH[0], 16) +
-                              "0x" + System.Convert.ToString(RACETRACK_LENGTH[1], 16);
+                              "0x" + System.Convert.ToString(CONFIG_RACE, 16) +
+                              "0x" + System.Convert.ToString(NOT_DEFINE, 16);
 
         return TRAME_CONFIG;
     }

@@ -43,6 +43,12 @@ public class FormatTests
             damaged[i] ^= 0x10;
             Assert.False(new Trame().VerifCRC(damaged));
         }
+
+        // The config frame's fields as text: length, wheel, gears, vehicle, race and the spare byte.
+        var config = new TRAME_CONFIG { DENT_PIGNON_MOTOR_NBR = 15, DENT_COURONNE_AXEROUE_NBR = 45, CONFIG_VEHICULE = 5, CONFIG_RACE = 1 };
+        config.RACETRACK_LENGTH[1] = 0xDC;
+        config.WHEEL_DIAMETER[1] = 29;
+        Assert.Equal("0x00xdc0x00x1d0xf0x2d0x50x10x0", config.GET_CONFIG_PARAM());
     }
 
     [Fact]
