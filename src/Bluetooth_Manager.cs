@@ -254,8 +254,8 @@ public class Bluetooth_Manager : MonoBehaviour
                 // The raw value is multiplied by 1/16384 (0.00006103515625) and by 9.80665,
                 // turning it into m/s². Example: 16384 gives 9.80665.
                 TrameMesuree.ACCELEROMETER_Xaxis = BitConverter.ToInt16(tableauAccelero, 0) * 0.00006103515625f * 9.80665f;
-                TrameMesuree.ACCELEROMETER_Yaxis = BitConverter.ToInt16(tableauAccelero, 0) * 0.00006103515625f * 9.80665f;
-                TrameMesuree.ACCELEROMETER_Zaxis = BitConverter.ToInt16(tableauAccelero, 0) * 0.00006103515625f * 9.80665f;
+                TrameMesuree.ACCELEROMETER_Yaxis = BitConverter.ToInt16(new byte[] { item[6], item[7] }, 0) * 0.00006103515625f * 9.80665f;
+                TrameMesuree.ACCELEROMETER_Zaxis = BitConverter.ToInt16(new byte[] { item[8], item[9] }, 0) * 0.00006103515625f * 9.80665f;
                 TrameMesuree.GYROSCOPE_Xaxis = item[10] * 256 + item[11];
                 TrameMesuree.GYROSCOPE_Yaxis = item[12] * 256 + item[13];
                 TrameMesuree.GYROSCOPE_Zaxis = item[14] * 256 + item[15];
@@ -677,10 +677,9 @@ public class Bluetooth_Manager : MonoBehaviour
                     // mV, giving 12.0 V.
                     BatteryChargeFloat = (item[20] * 256 + item[21]) / 1000f;
 
-                    // The bottom of the scale is the literal 10 V, not MinBattery, while the span
-                    // is MaxBattery - MinBattery. With the defaults, 11.5 V gives 0.75, shown as
-                    // 75%.
-                    float Pourcentage =(BatteryChargeFloat - 10f) / (MaxBattery - MinBattery);
+                    // The scale runs from MinBattery to MaxBattery. With the defaults, 11.5 V gives
+                    // 0.75, shown as 75%.
+                    float Pourcentage =(BatteryChargeFloat - MinBattery) / (MaxBattery - MinBattery);
                     if (Pourcentage <= 1f && Pourcentage >= 0f)
                     {
                         BatteryChargeSlider.value = Pourcentage;
@@ -944,12 +943,7 @@ public class Bluetooth_Manager : MonoBehaviour
         {
             Tester.Call("Logger", 5);
 
-            // A chunk already contained in the buffer is not appended again, so repeated
-            // notifications do not double the data.
-            if (!TrameMesure[CounterOfreceivedTrame].Contains(Value))
-            {
-                TrameMesure[CounterOfreceivedTrame] = TrameMesure[CounterOfreceivedTrame] + Value;
-            }
+            TrameMesure[CounterOfreceivedTrame] = TrameMesure[CounterOfreceivedTrame] + Value;
             
             byte[] Tableaurecu1 = ConvertHexStringToByteArray(TrameMesure[CounterOfreceivedTrame]);
 
@@ -1047,8 +1041,8 @@ public class Bluetooth_Manager : MonoBehaviour
                                 TrameMesuree.MEASURE_NUMBER = item[0] * 256 + item[1];
                                 TrameMesuree.INSTANT_TIME = (item[2] * 256 + item[3]) / 1000f;
                                 TrameMesuree.ACCELEROMETER_Xaxis = BitConverter.ToInt16(tableauAccelero, 0) * 0.00006103515625f * 9.80665f;
-                                TrameMesuree.ACCELEROMETER_Yaxis = BitConverter.ToInt16(tableauAccelero, 0) * 0.00006103515625f * 9.80665f;
-                                TrameMesuree.ACCELEROMETER_Zaxis = BitConverter.ToInt16(tableauAccelero, 0) * 0.00006103515625f * 9.80665f;
+                                TrameMesuree.ACCELEROMETER_Yaxis = BitConverter.ToInt16(new byte[] { item[6], item[7] }, 0) * 0.00006103515625f * 9.80665f;
+                                TrameMesuree.ACCELEROMETER_Zaxis = BitConverter.ToInt16(new byte[] { item[8], item[9] }, 0) * 0.00006103515625f * 9.80665f;
                                 TrameMesuree.GYROSCOPE_Xaxis = item[10] * 256 + item[11];
                                 TrameMesuree.GYROSCOPE_Yaxis = item[12] * 256 + item[13];
                                 TrameMesuree.GYROSCOPE_Zaxis = item[14] * 256 + item[15];
@@ -1179,9 +1173,7 @@ public class Bluetooth_Manager : MonoBehaviour
                             EndingTime = TimeMax;
                             float DeltaTime = 0.02f;
                             Econso = (float)Power * DeltaTime;
-                            // In this end-marker path, the X value shown is the last speed divided
-                            // by the last time, with both scaled down by 100 and 1000.
-                            AccMoyX = (float)(listMesure[listMesure.Count - 1].VITESSE / 100f / (listMesure[listMesure.Count - 1].INSTANT_TIME / 1000f));
+                            AccMoyX = (float)Axe_X / Stockage_MesureONERace.Count;
                             AccMoyY = (float)Axe_Y / Stockage_MesureONERace.Count;
                             Vmoy = (float)Speed / Stockage_MesureONERace.Count;
 
@@ -1224,8 +1216,11 @@ public class Bluetooth_Manager : MonoBehaviour
                     GameObject TextGameobject = new GameObject();
                     Text TextForDisplaying = Instantiate(TextPrefab, Container.transform).GetComponent<Text>();
                     // Shows the CRC computed by Trame_ENVOIE next to the two received CRC bytes,
-                    // which sit third and second from the end. Then 0xF1 asks for a resend.
+                    // which sit third and second from the end. The entry is dropped so that the
+                    // resent dump opens a new one, then 0xF1 asks for a resend.
                     TextForDisplaying.text = "not the good CrC:" + Trame_ENVOIE.ucCrcHigh.ToString() + "!=" + TrameATraiter1[TrameATraiter1.Count - 3].ToString() + ", " + Trame_ENVOIE.ucCrcLow.ToString() + "!=" + TrameATraiter1[TrameATraiter1.Count - 2].ToString();
+                    TrameMesure.RemoveAt(CounterOfreceivedTrame);
+                    CounterLoopRead = 0;
 
                     IEnumerator writestopmeasure = WriteOnDeviceTRAMEMESURENOK2();
                     StartCoroutine(writestopmeasure);
@@ -1543,7 +1538,7 @@ public class Bluetooth_Manager : MonoBehaviour
         trame.COLOR_ENDLINE = trame.COLOR_STARTLINE;
 
         //Under condition and default value of Maxduration
-        if (maxDuration[0]!=0 && maxDuration[1] != 0)
+        if (maxDuration[0]!=0 || maxDuration[1] != 0)
         {
             trame.MAX_DURATION_COURSE[0]= maxDuration[0];
             trame.MAX_DURATION_COURSE[1]= maxDuration[1];
@@ -1719,7 +1714,7 @@ public class Bluetooth_Manager : MonoBehaviour
                 TRAME_CONFIG trame = new TRAME_CONFIG();
 
                 //Validation of the length and other default value
-                if (maxLength[0] != 0 && maxLength[1] != 0)
+                if (maxLength[0] != 0 || maxLength[1] != 0)
                 {
                     trame.RACETRACK_LENGTH[0] = maxLength[0];
                     trame.RACETRACK_LENGTH[1] = maxLength[1];
@@ -1797,7 +1792,7 @@ public class Bluetooth_Manager : MonoBehaviour
                 trame.COLOR_ENDLINE = trame.COLOR_STARTLINE;
 
                 //Under condition and default value of Maxduration
-                if (maxDuration[0] != 0 && maxDuration[1] != 0)
+                if (maxDuration[0] != 0 || maxDuration[1] != 0)
                 {
                     trame.MAX_DURATION_COURSE[0] = maxDuration[0];
                     trame.MAX_DURATION_COURSE[1] = maxDuration[1];
