@@ -980,10 +980,9 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                     // 11500 gives 11.5 V.
                     BatteryChargeFloat = (float)((trameSolo[20] * 256) + trameSolo[21]) / 1000f;
 
-                    // The offset is the literal 10 while the span comes from MaxBattery -
-                    // MinBattery. With the defaults, 11.5 V gives (11.5 - 10) / 2 = 0.75, shown as
-                    // 75%.
-                    float LevelForSlider = ((BatteryChargeFloat - 10) / (MaxBattery - MinBattery));
+                    // The scale runs from MinBattery to MaxBattery. With the defaults, 11.5 V gives
+                    // (11.5 - 10) / 2 = 0.75, shown as 75%.
+                    float LevelForSlider = ((BatteryChargeFloat - MinBattery) / (MaxBattery - MinBattery));
 
                     // Values outside 0..1 are clamped for display. Values below 0 show 0% and
                     // values above 1 show 100%.
