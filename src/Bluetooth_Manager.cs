@@ -929,7 +929,7 @@ public class Bluetooth_Manager : MonoBehaviour
 
             CounterLoopRead++;
             // Expected full size of the dump in bytes. The assembly below waits until at least
-            // Dimension - 1 bytes have arrived.
+            // Dimension bytes have arrived.
             Dimension = Convert.ToInt32(Value.Substring(4, 4), 16) + 7;
             TrameMesure.Add(Value);
             // Marks this call as the opening chunk, so the block below does not also append it.
@@ -950,7 +950,7 @@ public class Bluetooth_Manager : MonoBehaviour
 
             // The buffer is parsed again after every chunk. Decoding starts only once the expected
             // length is reached.
-            if (Tableaurecu1.Length >= Dimension - 1)
+            if (Tableaurecu1.Length >= Dimension)
             {
 
                 List<byte> TrameATraiter1 = new List<byte>();

@@ -1282,9 +1282,9 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             ValueToTest = ConvertHexStringToByteArray(TrameMesure[CounterOfreceivedTrame]);
 
 
-            // The CRC is checked only once the assembled hex string holds at least Dimension - 1
+            // The CRC is checked only once the assembled hex string holds at least Dimension
             // bytes. Shorter frames wait for more chunks.
-            if (ValueToTest.Length >= Dimension - 1)
+            if (ValueToTest.Length >= Dimension)
             {
                 List<byte> NowTryParse = new List<byte>();
                 NowTryParse.AddRange(ValueToTest);

@@ -135,9 +135,8 @@ public static class MotorCard
     /// <summary>
     /// Cuts a frame into notifications of at most 20 bytes the way the app can put them together
     /// again: one after the first must not start with A3 or F0 (the app would read it as a frame of
-    /// its own or as the acknowledgement of a configuration), and the last one must not be a single
-    /// byte (the app checks the frame when one byte short). A notification is made shorter when one
-    /// of these would happen.
+    /// its own or as the acknowledgement of a configuration). A notification is made shorter when
+    /// this would happen.
     /// </summary>
     static List<byte[]> Notifications(byte[] frame)
     {
@@ -162,7 +161,7 @@ public static class MotorCard
     static bool Fits(byte[] frame, int at, int size)
     {
         int rest = frame.Length - at - size;
-        return !(rest == 1 || rest > 0 && (frame[at + size] == Trame.HEADER || frame[at + size] == 0xF0));
+        return !(rest > 0 && (frame[at + size] == Trame.HEADER || frame[at + size] == 0xF0));
     }
 
     // ---------------------------------------------------------------- what the card receives
