@@ -83,9 +83,9 @@ public class LancementCourse_V2 : MonoBehaviour
         while (MyReceiveData.raceReady)
         {
             yield return new WaitUntil(() => MyExchangeMan.ResponseGetOk == true);
-            MyReceiveData = MyExchangeMan.MyReceivedMessageRuncheck[0].data;
-            Debug.Log("--------RunReady Value:" + MyExchangeMan.MyReceivedMessageRuncheck[0].data.raceReady + "-------------------------");
-            if (!MyReceiveData.raceReady)
+            MyReceiveData = MyExchangeMan.MyReceivedMessageRuncheck[0].data ?? new data();
+            Debug.Log("--------RunReady Value:" + MyReceiveData.raceReady + "-------------------------");
+            if (MyReceiveData.raceReady)
             {
                 MyExchangeMan.GetCallingRacecheck(MyExchangeMan.UrlCeC, "racecheck?idRace=" + MyQRcodeManager.MyCourse.IdRace);
                 yield return new WaitForSecondsRealtime(0.1f);
@@ -133,9 +133,9 @@ public class LancementCourse_V2 : MonoBehaviour
         }
         if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT)
         {
-            // In playground mode the time limit is parsed from the input field; text that is not a
-            // number makes float.Parse throw.
-            Mycorout = Playtest(float.Parse(uiDirectory.InputRaceConfigRaceMaxTime.text));
+            // In playground mode the time limit is the confirmed race's max time, not the input
+            // field's text, which may not be a number.
+            Mycorout = Playtest(AppState.Instance.CurrentRaceInfo.maxTime);
         }
         else
         {
@@ -314,13 +314,12 @@ public class LancementCourse_V2 : MonoBehaviour
             Debug.Log("Racecheck Go: null");
             MyReceiveData.raceReady = false;
         }
-        // A null data entry counts as not ready, so polling goes on; inside the loop data is read
-        // without a null check.
+        // A null data entry counts as not ready, here and inside the loop, so polling goes on.
         while (MyReceiveData.raceReady == false)
         {
             yield return new WaitUntil(() => MyExchangeMan.ResponseGetOk == true);
-            MyReceiveData = MyExchangeMan.MyReceivedMessageRuncheck[0].data;
-            Debug.Log("--------RaceReady Value:" + MyExchangeMan.MyReceivedMessageRuncheck[0].data.raceReady + "-------------------------");
+            MyReceiveData = MyExchangeMan.MyReceivedMessageRuncheck[0].data ?? new data();
+            Debug.Log("--------RaceReady Value:" + MyReceiveData.raceReady + "-------------------------");
             if (MyReceiveData.raceReady == false)
             {
                 uiDirectory.TextLaunchRaceWAIT.gameObject.SetActive(true);
@@ -454,8 +453,9 @@ public class LancementCourse_V2 : MonoBehaviour
             //Action de faux départ en competition
             if (AppState.Instance.CurrentMode != AppState.ModeApp.ENTRAINEMENT)
             {
-                // ReadyWeb is stopped so that a server confirmation arriving afterwards cannot
-                // restart the race timer after the false start.
+                // SendOKreadMessage and ReadyWeb are stopped so that a server confirmation arriving
+                // afterwards cannot restart the race timer after the false start.
+                StopCoroutine("SendOKreadMessage");
                 StopCoroutine("ReadyWeb");
                 Debug.Log("Sending Faux Depart");
                 String jsonData = JsonUtility.ToJson(MyQRcodeManager.MyId);

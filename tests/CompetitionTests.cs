@@ -1,4 +1,6 @@
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 
@@ -90,10 +92,14 @@ public class CompetitionTests
         Post(server, "raceready", Team(8, 4));
         Post(server, "racefalsestart", Team(8, 4));
         string manual = RaceQr.Replace("GoMode:AUTO", "GoMode:MANUEL");
+        // First a start before the reply to raceready: no racecheck follows the false start.
         var a = new Session(AppSession.NewDataDir(), CarTests.With(Joined,
+            "click ButtonLaunchRaceReady", "click ButtonLaunchRaceStart", "wait 1", "call Bluetooth_Manager_V2.WriteOnDeviceTRAMECONFIGAUTO ToggleSaveAndSendToMotor",
+            "wait 1", "get TextLaunchRaceWAIT",
             "click ButtonLaunchRaceReady", "wait 1", "get TextLaunchRaceWAIT", "click ButtonLaunchRaceStart", "get PanelAlertFalseStartSelf",
             "wait 0.5", "panels").Select(c => c == RaceQr ? manual : c).ToArray(), "--server", server.Url);
-        Assert.StartsWith("TextLaunchRaceWAIT: active", a["get TextLaunchRaceWAIT"]);
+        Assert.StartsWith("TextLaunchRaceWAIT: inactive", a["get TextLaunchRaceWAIT"]);
+        Assert.StartsWith("TextLaunchRaceWAIT: active", a["get TextLaunchRaceWAIT", 2]);
         Assert.StartsWith("PanelAlertFalseStartSelf: active", a["get PanelAlertFalseStartSelf"]);
         Assert.DoesNotContain("PanelLaunchRace", a["panels"]);
         Assert.Contains("\"isFalseStart\":true", Get(server, "racefinish?idRace=3&idTeam=9"));
@@ -105,6 +111,26 @@ public class CompetitionTests
         // The forced stop's result: 300 s, stop type 3.
         Assert.Contains("\"chrono\":300", Get(server, "racefinish?idRace=4&idTeam=5"));
         Assert.Contains("\"typeFin\":3", Get(server, "racefinish?idRace=4&idTeam=5"));
+    }
+
+    [Fact]
+    public void RacecheckRepliesWithoutDataKeepPolling()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/api/";
+        probe.Stop();
+        // A server whose replies carry no data entry: the race is never reported ready.
+        using var server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
+        Task.Run(() =>
+        {
+            try { while (true) { HttpListenerContext c = server.GetContext(); c.Response.OutputStream.Write(Encoding.UTF8.GetBytes("{\"err\":false,\"msg\":\"\"}")); c.Response.Close(); } }
+            catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException) { }
+        });
+        var a = new Session(AppSession.NewDataDir(), CarTests.With(Joined, "click ButtonLaunchRaceReady", "wait 1", "get TextLaunchRaceWAIT"), "--server", url);
+        Assert.StartsWith("TextLaunchRaceWAIT: active", a["get TextLaunchRaceWAIT"]);
     }
 
     [Fact]
