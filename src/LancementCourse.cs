@@ -121,9 +121,9 @@ public class LancementCourse : MonoBehaviour
 
             yield return new WaitUntil(() => MyExchangeMan.ResponseGetOk == true);
 
-            MyReceiveData = MyExchangeMan.MyReceivedMessageRuncheck[0].data;
-            UnityEngine.Debug.Log("--------RunReady Value:" + MyExchangeMan.MyReceivedMessageRuncheck[0].data.raceReady.ToString() + "-------------------------");
-            if (MyReceiveData.raceReady == false)
+            MyReceiveData = MyExchangeMan.MyReceivedMessageRuncheck[0].data ?? new data();
+            UnityEngine.Debug.Log("--------RunReady Value:" + MyReceiveData.raceReady.ToString() + "-------------------------");
+            if (MyReceiveData.raceReady == true)
             {
                 MyExchangeMan.GetCallingRacecheck(MyExchangeMan.UrlCeC, "racecheck?idRace=" + MyQRcodeManager.MyCourse.IdRace.ToString());
                 yield return new WaitForSecondsRealtime(0.1f);
@@ -334,14 +334,14 @@ public class LancementCourse : MonoBehaviour
             MyReceiveData.raceReady = false;
         }
         // Keeps polling racecheck every 0.1 s and shows the waiting panel until the server says
-        // the race is ready.
+        // the race is ready; a reply with no data counts as not ready.
         while (MyReceiveData.raceReady == false)
         {
 
             yield return new WaitUntil(() => MyExchangeMan.ResponseGetOk == true);
 
-            MyReceiveData = MyExchangeMan.MyReceivedMessageRuncheck[0].data;
-            UnityEngine.Debug.Log("LC reading raceReady : " + MyExchangeMan.MyReceivedMessageRuncheck[0].data.raceReady.ToString());
+            MyReceiveData = MyExchangeMan.MyReceivedMessageRuncheck[0].data ?? new data();
+            UnityEngine.Debug.Log("LC reading raceReady : " + MyReceiveData.raceReady.ToString());
             if (MyReceiveData.raceReady == false)
             {
                 WaitResponse.SetActive(true);
@@ -468,8 +468,9 @@ public class LancementCourse : MonoBehaviour
             FauxDepart.SetActive(true);
             if(MyQRcodeManager.ModeCompetition)
             {
-                // In competition the pending readiness poll is stopped and the server told of the
-                // false start.
+                // In competition the pending ready message and readiness poll are stopped and the
+                // server told of the false start.
+                StopCoroutine("SendOKreadMessage");
                 StopCoroutine("ReadyWeb");
                 UnityEngine.Debug.Log("Sending Faux Depart");
                 string data = JsonUtility.ToJson(MyQRcodeManager.MyId);
@@ -553,7 +554,6 @@ public class LancementCourse : MonoBehaviour
         }
         // Mycorout must already exist; it is set only by ResetCoroutine once a run has begun.
         StopCoroutine(Mycorout);
-        Mycorout.Reset();
 
     }
 
@@ -637,19 +637,25 @@ public class LancementCourse : MonoBehaviour
         {
 
             LockerDepart = false;
+            StopCoroutine("SendOKreadMessage");
+            StopCoroutine("ReadyWeb");
         }
         try
         {
             if (Enum != null)
             {
-                // Enum is only reset, not stopped, so a go delay still pending may fire
-                // afterwards.
-                Enum.Reset();
+                // A go delay still pending is stopped, so it cannot fire afterwards.
+                StopCoroutine(Enum);
             }
         }
         catch
         {
 
+        }
+        // The timed run of a race under way is stopped too, so its end buttons do not show later.
+        if (K != 0)
+        {
+            StopCoroutine(Mycorout);
         }
 
         foreach (GameObject trans in TogglesStarting)
