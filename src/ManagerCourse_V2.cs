@@ -162,7 +162,7 @@ public class ManagerCourse_V2 : MonoBehaviour {
     public void ModeCourseDefine()
     {
         Debug.Log("hello");
-        ModeCourse = uiDirectory.DropdownRaceConfigRaceMode.itemText.text;
+        ModeCourse = uiDirectory.DropdownRaceConfigRaceMode.captionText.text;
     }
 
     public void ModeDepartDefineAuto(bool value){
@@ -224,13 +224,13 @@ public class ManagerCourse_V2 : MonoBehaviour {
 
     /// <summary>
     /// Valid length is 5 to 60 m inclusive. Out of range shows the alert, and the value is still
-    /// stored in LongueurCourse. Parsing uses the current culture and throws on text that is not a
-    /// number.
+    /// stored in LongueurCourse. Parsing uses the current culture; text that is not a number counts
+    /// as 0, out of range.
     /// </summary>
     public void LongueurDefine(string value){
 
         if (value != ""){ //valeur valide ?
-            LongueurCourse = float.Parse(value);
+            float.TryParse(value, out LongueurCourse);
             LongueurCourseDefineOk = true;
         }
         else{
@@ -238,10 +238,10 @@ public class ManagerCourse_V2 : MonoBehaviour {
         }
 
         if (value != ""){
-            if (float.Parse(value) <= 60 && float.Parse(value) >= 5){
+            if (LongueurCourse <= 60 && LongueurCourse >= 5){
                 LongueurCourseDefineOk = true;
             }
-            else if ((float.Parse(value) > 60) || (float.Parse(value) < 5)){
+            else if ((LongueurCourse > 60) || (LongueurCourse < 5)){
                 LongueurCourseDefineOk = false;
                 uiDirectory.PanelAlertRaceConfigWrongLength.SetActive(true);
             }
@@ -253,29 +253,25 @@ public class ManagerCourse_V2 : MonoBehaviour {
     }
 
     /// <summary>
-    /// Valid max time is 2 to 20 s inclusive. As with length, an out-of-range value is stored and
-    /// flagged, and the alert is shown.
+    /// Valid max time is 2 to 20 s inclusive. As with length, an out-of-range value (or text that
+    /// is not a number, as 0) is stored and flagged, and the alert is shown.
     /// </summary>
     public void TempsDefine(string value){ 
 
         if (value != "")
         {
-            TempsMaxCourse = float.Parse(value); 
-        }
-        else
-        {
-            uiDirectory.TextRaceInfoTrainingRaceMaxTime.text = " s";	  
+            float.TryParse(value, out TempsMaxCourse); 
         }
 
         if (value != "")
         {
 
 
-                if (float.Parse(value) <= 20 && float.Parse(value) >= 2){
+                if (TempsMaxCourse <= 20 && TempsMaxCourse >= 2){
                 TimeSetOK = true;
 
 
-            } else if ((float.Parse(value, NumberStyles.Float) > 20) || (float.Parse(value, NumberStyles.Float) < 2))
+            } else if ((TempsMaxCourse > 20) || (TempsMaxCourse < 2))
             {
                 TimeSetOK = false;
                 uiDirectory.PanelAlertRaceConfigWrongTime.SetActive(true);
@@ -389,11 +385,11 @@ public class ManagerCourse_V2 : MonoBehaviour {
             // the low byte: the buffer is big-endian. The length unit is centimetres: 15 m gives
             // 1500 = 0x05DC, which becomes {0x05, 0xDC}. Only two bytes are sent, and 60 m (6000)
             // fits.
-            BleManage.maxLength[0] = System.BitConverter.GetBytes((int)(LongueurCourse * 100))[1]; // 0.1m
-            BleManage.maxLength[1] = System.BitConverter.GetBytes((int)(LongueurCourse * 100))[0];
+            BleManage.maxLength[0] = System.BitConverter.GetBytes(Mathf.RoundToInt(LongueurCourse * 100))[1]; // 0.1m
+            BleManage.maxLength[1] = System.BitConverter.GetBytes(Mathf.RoundToInt(LongueurCourse * 100))[0];
             // Time in ms sent big-endian: 20 s gives 20000 = 0x4E20, which becomes {0x4E, 0x20}.
-            BleManage.maxDuration[0] = System.BitConverter.GetBytes((int)(TempsMaxCourse * 1000))[1]; // 1 ms
-            BleManage.maxDuration[1] = System.BitConverter.GetBytes((int)(TempsMaxCourse * 1000))[0];
+            BleManage.maxDuration[0] = System.BitConverter.GetBytes(Mathf.RoundToInt(TempsMaxCourse * 1000))[1]; // 1 ms
+            BleManage.maxDuration[1] = System.BitConverter.GetBytes(Mathf.RoundToInt(TempsMaxCourse * 1000))[0];
 
             uiDirectory.PanelHomeScreen.SetActive(true);
             uiDirectory.PanelConfigRace.SetActive(false);
@@ -429,7 +425,7 @@ public class ManagerCourse_V2 : MonoBehaviour {
 
         int index3 = uiDirectory.DropdownRaceConfigStopMode.options.FindIndex(i => i.text.Equals(SaveModeArret));
         uiDirectory.DropdownRaceConfigStopMode.value = index3;
-        uiDirectory.DropdownRaceConfigStopMode.value = 1;
+        uiDirectory.DropdownRaceConfigStopMode.value = index3;
 
         LongueurCourse = float.Parse(uiDirectory.TextRaceInfoTrainingRaceLength.text.Remove(uiDirectory.TextRaceInfoTrainingRaceLength.text.Length - 2, 2));
         uiDirectory.InputRaceConfigRaceLength.text = LongueurCourse.ToString();
@@ -483,6 +479,7 @@ public class ManagerCourse_V2 : MonoBehaviour {
     }
     void OnDisable(){
         AppState.Instance.ModeAppChanged -= EnableEditRaceNameDependingOnAppMode;
+        AppState.Instance.ModeAppChanged -= ResetTrainingDefaultData;
     }    
 
     public void EnableEditRaceNameDependingOnAppMode(){

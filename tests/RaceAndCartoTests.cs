@@ -15,7 +15,9 @@ public class RaceAndCartoTests
             "get PanelAlertRaceConfigNotConfigured", "type InputRaceConfigRaceLength 20", "type InputRaceConfigRaceMaxTime 8",
             "pick DropdownRaceConfigStartMode 1", "pick DropdownRaceConfigRaceMode 2", "call ManagerCourse_V2.EndButtonFuction",
             "panels", "get TextRaceInfoTrainingRaceLength", "get TextRaceInfoTrainingRaceMaxTime", "get TextRaceInfoTrainingStartMode",
-            "get TextRaceInfoTrainingRaceMode", "get TextScrollViewActiveRace",
+            "get TextRaceInfoTrainingRaceMode", "get TextScrollViewActiveRace", "call PanelConfigRace.SetActive true",
+            "type InputRaceConfigRaceLength abc", "type InputRaceConfigRaceMaxTime", "call ManagerCourse_V2.EndButtonFuction",
+            "get TextRaceConfigRaceLength", "get TextRaceInfoTrainingRaceMaxTime", "call ManagerCourse_V2.ReturnToEdit", "get InputRaceConfigRaceMaxTime",
         });
         Assert.StartsWith("PanelAlertRaceConfigWrongLength: active", a[4]);
         Assert.StartsWith("PanelAlertRaceConfigNotConfigured: active", a[6]);
@@ -25,12 +27,20 @@ public class RaceAndCartoTests
         Assert.Contains("text=\"Auto\"", a[15]);
         Assert.Contains("text=\"ECO\"", a[16]);
         Assert.Contains("text=\"Entrainement\"", a[17]);
+        // Text that is not a number is a wrong length; a cleared max time leaves the race's as it was.
+        Assert.Contains("color=red", a[22]);
+        Assert.Contains("text=\"8 s\"", a[23]);
+        Assert.Contains("text=\"8\"", a[25]);
         Assert.Equal(new[] { "tutoDone=1", "rname=Entrainement", "rmode=Standard", "rstartmode=Auto", "rlength=20", "rmduration=8" },
             File.ReadAllLines(Path.Combine(data, "CeC", "LastSession.txt")));
 
-        string[] next = AppSession.Run(data, new[] { "get TextRaceInfoTrainingRaceLength", "call ManagerCourse_V2.LoadDefaultRaceOnly", "get TextRaceInfoTrainingRaceLength" });
+        string[] next = AppSession.Run(data, new[] { "get TextRaceInfoTrainingRaceLength", "call ManagerCourse_V2.LoadDefaultRaceOnly", "get TextRaceInfoTrainingRaceLength",
+            "call ManagerCourse_V2.set_enabled false", "call ManagerCourse_V2.set_enabled true", "call ManagerCourse_V2.set_enabled false",
+            "call PanelConfigRace.SetActive true", "type InputRaceConfigRaceLength 30", "call WebExchangeManager.ChoiceModeUser 0", "get InputRaceConfigRaceLength" });
         Assert.Contains("text=\"20 m\"", next[0]);
         Assert.Contains("text=\"15 m\"", next[2]);
+        // A disabled race manager leaves the race being edited alone when the mode changes.
+        Assert.Contains("text=\"30\"", next[9]);
     }
 
     [Theory]
