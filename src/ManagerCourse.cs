@@ -130,7 +130,7 @@ public class ManagerCourse : MonoBehaviour
     public void ModeCourseDefine()
     {
         Debug.Log("hello");
-        ModeCourse = ModeDeCourse.itemText.text;
+        ModeCourse = ModeDeCourse.captionText.text;
     }
 
     public void ModeDepartDefineAuto(bool value)
@@ -192,11 +192,11 @@ public class ManagerCourse : MonoBehaviour
     //On défini la longueur de la course
     public void LongueurDefine(string value)
     {
-        // float.Parse throws on text that is not a number, and it uses the current culture, so
-        // "12.5" and "12,5" are read differently depending on the device locale.
+        // Parsing uses the current culture, so "12.5" and "12,5" are read differently depending on
+        // the device locale; text that is not a number counts as 0, out of range.
         if (value != "")
         {
-            LongueurCourse = float.Parse(value);
+            float.TryParse(value, out LongueurCourse);
             LongueurCourseDefineOk = true;
         }
         else
@@ -209,11 +209,11 @@ public class ManagerCourse : MonoBehaviour
         // alert, while LongueurCourse still keeps the rejected value.
         if (value != "")
         {
-            if (float.Parse(value)<=60 && float.Parse(value) >= 5)
+            if (LongueurCourse<=60 && LongueurCourse >= 5)
             {
                 LongueurCourseDefineOk = true;
             }
-            else if (float.Parse(value) > 60 || float.Parse(value) < 5)
+            else if (LongueurCourse > 60 || LongueurCourse < 5)
             {
                 LongueurCourseDefineOk = false;
                 PanelAlertLongueurIncorrect.SetActive(true);
@@ -231,21 +231,17 @@ public class ManagerCourse : MonoBehaviour
     {
         if (value != "")
         {
-            TempsMaxCourse = float.Parse(value);
+            float.TryParse(value, out TempsMaxCourse);
         }
-        else
-        {
-            RetourTemps.text = " s";
-        }
-        // Valid times are 2 to 20 seconds inclusive. A rejected value is still stored in
-        // TempsMaxCourse but blocks EndButtonFuction through TimeSetOK.
+        // Valid times are 2 to 20 seconds inclusive. A rejected value (text that is not a number
+        // as 0) is still stored in TempsMaxCourse but blocks EndButtonFuction through TimeSetOK.
         if (value != "")
         {
-            if (float.Parse(value) <= 20 && float.Parse(value) >= 2)
+            if (TempsMaxCourse <= 20 && TempsMaxCourse >= 2)
             {
                 TimeSetOK = true;
             }
-            else if (float.Parse(value, System.Globalization.NumberStyles.Float) > 20 || float.Parse(value, System.Globalization.NumberStyles.Float) < 2)
+            else if (TempsMaxCourse > 20 || TempsMaxCourse < 2)
             {
                 TimeSetOK = false;
                 PanelAlertTempsIncorrect.SetActive(true);
@@ -315,14 +311,14 @@ public class ManagerCourse : MonoBehaviour
             // Length goes out in centimetres as two bytes, high byte first, taken from a
             // little-endian int: 12.5 m gives 1250 = 0x04E2, so [0]=0x04, [1]=0xE2. Only 16 bits
             // are sent, which the 5–60 m range fits (at most 6000).
-            BleManage.maxLength[0] = (BitConverter.GetBytes((int)(LongueurCourse*100))[1]);
-            BleManage.maxLength[1] = (BitConverter.GetBytes((int)(LongueurCourse * 100))[0]);
+            BleManage.maxLength[0] = (BitConverter.GetBytes(Mathf.RoundToInt(LongueurCourse*100))[1]);
+            BleManage.maxLength[1] = (BitConverter.GetBytes(Mathf.RoundToInt(LongueurCourse * 100))[0]);
 
             // Time goes out in milliseconds the same way, high byte first: 2.5 s gives 2500 =
             // 0x09C4, so [0]=0x09, [1]=0xC4. The 2–20 s range keeps it at most 20000, within 16
             // bits.
-            BleManage.maxDuration[0] = (BitConverter.GetBytes((int)(TempsMaxCourse * 1000))[1]);
-            BleManage.maxDuration[1] = (BitConverter.GetBytes((int)(TempsMaxCourse * 1000))[0]);
+            BleManage.maxDuration[0] = (BitConverter.GetBytes(Mathf.RoundToInt(TempsMaxCourse * 1000))[1]);
+            BleManage.maxDuration[1] = (BitConverter.GetBytes(Mathf.RoundToInt(TempsMaxCourse * 1000))[0]);
 
             PanelBase.SetActive(true);
             PanelCourse.SetActive(false);
@@ -355,7 +351,7 @@ public class ManagerCourse : MonoBehaviour
 
         // Assigning ModeDArret.value fires its change handlers, which can overwrite SaveModeArret,
         // so the value is set a second time.
-        ModeDArret.value = 1; // <=-----Le fait de faire changer le ModeD'arret change le ModeDarret stocké donc je mets 2 fois pour reset la valeur.
+        ModeDArret.value = NewIndexModeArret; // <=-----Le fait de faire changer le ModeD'arret change le ModeDarret stocké donc je mets 2 fois pour reset la valeur.
        
 
         // The summary texts end in " m" and " s", and the last two characters are cut off before
