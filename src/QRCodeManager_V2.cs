@@ -549,10 +549,13 @@ public class QRCodeManager_V2 : MonoBehaviour
                             MyExchangeMan.ChoiceModeUser(3);
                         }
                         // The ping result is not awaited here. The coroutines started next each
-                        // wait on ResponseGetOk, which the ping is expected to set.
+                        // wait on ResponseGetOk, which the ping is expected to set; those an earlier
+                        // read of the code left waiting are stopped first, so the report is posted once.
                         MyExchangeMan.GetCalling(MyExchangeMan.UrlCeC, "ping");
-                        StartCoroutine(ActivateValidationButton());
-                        StartCoroutine(SendOKreadMessage());
+                        StopCoroutine("ActivateValidationButton");
+                        StopCoroutine("SendOKreadMessage");
+                        StartCoroutine("ActivateValidationButton");
+                        StartCoroutine("SendOKreadMessage");
 
                         LoadingCourse = false;
 
@@ -613,7 +616,7 @@ public class QRCodeManager_V2 : MonoBehaviour
             {
                 TentativeConnexionRasp.SetActive(true);
                 MyExchangeMan.GetCalling(MyExchangeMan.UrlCeC, "ping");
-                // Started by name, unlike mode 1, so these coroutines can also be stopped by name
+                // Started by name, as in mode 1, so these coroutines can also be stopped by name
                 // with StopCoroutine.
                 StartCoroutine("ActivateValidationButton");
                 StartCoroutine("OkConnect");
