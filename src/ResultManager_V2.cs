@@ -315,7 +315,7 @@ public class ResultManager_V2 : MonoBehaviour
     /// <summary>
     /// Asks the server once more and routes: a replay with flagModifCarto false goes to the launch
     /// screen with carto edits locked; a replay with it true goes home with edits allowed; anything
-    /// else returns home and leaves the competition.
+    /// else, a replay without its data too, returns home and leaves the competition.
     /// </summary>
     public IEnumerator ApplyRunValueOnReplayEnum() 
     {
@@ -327,7 +327,7 @@ public class ResultManager_V2 : MonoBehaviour
 
         Debug.Log("RM: ApplyRunValueOnReplay start");
     
-        if (MyExchangeMan.MyReceivedMessageRaceRetry[0].replay == 1)
+        if (MyExchangeMan.MyReceivedMessageRaceRetry[0].replay == 1 && MyExchangeMan.MyReceivedMessageRaceRetry[0].data != null)
         {
 
             
