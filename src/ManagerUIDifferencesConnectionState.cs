@@ -110,7 +110,8 @@ public class ManagerUIDifferencesConnectionState : MonoBehaviour
     }
 
     /// <summary>
-    /// Cloud and tour modes open the same cloud scan panel.
+    /// Cloud and tour modes scan the race code in the cloud scan panel; tour mode also shows the TDC
+    /// scan panel, its server's check.
     /// </summary>
     public void LaunchJoinRace(){
         // bluetooth should already be connected
@@ -123,7 +124,7 @@ public class ManagerUIDifferencesConnectionState : MonoBehaviour
         else if (AppState.Instance.CurrentMode == AppState.ModeApp.COMPETITION_TOUR){
             QrManager.StartCam(1);
             PanelScanQRCloud.SetActive(true);
-            PanelScanQRTDC.SetActive(false);
+            PanelScanQRTDC.SetActive(true);
         }
         else{
             Debug.LogError("[ManagerUIDifferencesConnectionState(LaunchJoinRace)] This button should be disabled in training.");
