@@ -80,6 +80,29 @@ public class CompetitionTests
     }
 
     [Fact]
+    public void ReplayWithoutDataGoesHome()
+    {
+        // A server that answers every call alike: raceafter says replay, with no data.
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
+        using var listener = new System.Net.HttpListener();
+        listener.Prefixes.Add(url);
+        listener.Start();
+        Task.Run(async () =>
+        {
+            byte[] reply = Encoding.UTF8.GetBytes("{\"err\":false,\"msg\":\"\",\"replay\":1}");
+            while (true) { var ctx = await listener.GetContextAsync(); ctx.Response.OutputStream.Write(reply); ctx.Response.Close(); }
+        });
+        var a = new Session(AppSession.NewDataDir(), CarTests.With(CarTests.Connect, "call PanelScanQR.SetActive false",
+            "call WebExchangeManager.ChoiceModeUser 1", "click ButtonJoinRaceBlueButton", "wait 0.5", RaceQr, "wait 1",
+            "call ResultManager_V2.CloseResult", "call ResultManager_V2.ApplyRunValueOnReplay", "wait 1", "panels"), "--server", url + "api/");
+        Assert.Contains("PanelHomeScreen", a["panels"]);
+        Assert.DoesNotContain("PanelWaitingResp", a["panels"]);
+    }
+
+    [Fact]
     public void FalseStartsAndForcedStop()
     {
         using var server = RaceServer.Start(0, 0, false);
@@ -111,14 +134,19 @@ public class CompetitionTests
     public void ServerAddressByQrOrTyped()
     {
         using var server = RaceServer.Start(0, 0, false);
+        var log = new StringWriter();
+        server.Log = TextWriter.Synchronized(log);
         string address = server.Url.Replace("http://", "").Replace("/api/", "");
+        // The race code is read first with a wrong address typed, then stays in view while the address is mended.
         var a = new Session(AppSession.NewDataDir(), CarTests.With(CarTests.Connect,
             "call PanelScanQR.SetActive false", "call WebExchangeManager.ChoiceModeUser 2", "call PanelScanQR.SetActive true",
             "call QRCodeManager_V2.StartCam 2", "wait 0.5", "scan " + address, "wait 1", "get RetourModeWeb", "get ValidationQRcodeRasp",
-            "call PanelScanQR.SetActive false", "type URLEntry " + address, "click ButtonJoinRaceBlueButton", "wait 0.5", RaceQr, "wait 1",
-            "get RetourNomCourse", "get TextRaceInfoTrainingName"), "--server", "http://127.0.0.1:9/api/");
+            "call PanelScanQR.SetActive false", "type URLEntry 127.0.0.1:9", "click ButtonJoinRaceBlueButton", "get PanelScanQRTDC", "wait 0.5", RaceQr,
+            "wait 1", "type URLEntry " + address, "wait 1", "get RetourNomCourse", "get TextRaceInfoTrainingName"), "--server", "http://127.0.0.1:9/api/");
         Assert.Contains("text=\"Mode Tour\"", a["get RetourModeWeb"]);
         Assert.Contains("interactable=true", a["get ValidationQRcodeRasp"]);
+        Assert.StartsWith("PanelScanQRTDC: active", a["get PanelScanQRTDC"]);
+        Assert.Single(log.ToString().Split('\n'), l => l.Contains("POST /api/raceqrcode"));
         Assert.Contains("text=\"Finale\"", a["get RetourNomCourse"]);
         Assert.Contains("text=\"Finale\"", a["get TextRaceInfoTrainingName"]);
         Assert.Contains("\"raceReady\":false", Get(server, "racecheck?idRace=3"));
