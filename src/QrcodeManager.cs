@@ -148,7 +148,8 @@ public class QRcode_Manager : MonoBehaviour
 
             GetQR = true;
             StartCoroutine(displayBarcode());
-            StartCoroutine(Loop()); 
+            StopCoroutine("Loop");
+            StartCoroutine("Loop"); 
         }
 
         if (i==1)
@@ -283,9 +284,8 @@ public class QRcode_Manager : MonoBehaviour
 
     IEnumerator displayBarcodeCourse()
     {
-        // Status is read before the null check below, so a null scanner throws here rather than
-        // reaching the warning.
-        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
+        // A scanner destroyed meanwhile ends the wait, so the null check below warns and stops.
+        yield return new WaitUntil(() => BarcodeScanner == null || BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
         QrCodeCourse = true;
         if (BarcodeScanner == null)
         {
@@ -361,7 +361,7 @@ public class QRcode_Manager : MonoBehaviour
                                     break;
                                 case "LibRace":
                                     {
-                                        MyCourse.LibRace = processus[1];
+                                        MyCourse.LibRace = item.Substring(processus[0].Length + 1);
                                         Debug.Log(MyCourse.LibRace);
                                     }
                                     break;
@@ -462,10 +462,13 @@ public class QRcode_Manager : MonoBehaviour
                         { 
                             // Validation and the ready message are not tied to this call
                             // returning. Both coroutines wait on MyExchangeMan.ResponseGetOk, so
-                            // they only proceed once that flag turns true.
+                            // they only proceed once that flag turns true; those an earlier read
+                            // of the code left waiting are stopped first, so the message goes once.
                             MyExchangeMan.GetCalling(MyExchangeMan.UrlCeC,"ping");
 
                             //si ca marche on fait ca
+                            StopCoroutine("ActivateValidationButton");
+                            StopCoroutine("SendOKreadMessage");
                             StartCoroutine("ActivateValidationButton");
                             // SendOKreadMessage only posts after ResponseGetOk becomes true. It
                             // then marks the scan as done by setting the ChangeQR sprite, which
@@ -495,7 +498,7 @@ public class QRcode_Manager : MonoBehaviour
     IEnumerator displayBarcodeIPraspberry()
     {
         Debug.Log("Pass2");
-        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
+        yield return new WaitUntil(() => BarcodeScanner == null || BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
         Debug.Log("Pass3");
         
 
@@ -640,7 +643,7 @@ public class QRcode_Manager : MonoBehaviour
 
     IEnumerator displayBarcode()
     {
-        yield return new WaitUntil(() => BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
+        yield return new WaitUntil(() => BarcodeScanner == null || BarcodeScanner.Status != global::BarcodeScanner.ScannerStatus.Paused);
         GetQR = true;
 
         if (BarcodeScanner == null)
@@ -876,9 +879,9 @@ public class QRcode_Manager : MonoBehaviour
     //Stop camera function 
     public IEnumerator StopCamera()
     {
-        // back is cleared before Destroy. The OnReady handler uses back, so it must not fire
-        // afterwards.
-        back = null;
+        // The camera image is cleared from back before Destroy; back stays for the next StartCam's
+        // OnReady handler.
+        back.texture = null;
         BarcodeScanner.Destroy();
         BarcodeScanner = null;
         GetQR = false;
