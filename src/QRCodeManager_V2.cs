@@ -202,9 +202,10 @@ public class QRCodeManager_V2 : MonoBehaviour
 
             StartCoroutine(displayBarcode());
             // Polls the Bluetooth connection state every 0.1 s for as long as this object lives.
-            // It is started on each mode-0 StartCam and is never stopped here, so repeated scans
-            // add extra pollers.
-            StartCoroutine(Loop());
+            // It is started on each mode-0 StartCam, after stopping the one an earlier scan
+            // started, so one poller runs.
+            StopCoroutine("Loop");
+            StartCoroutine("Loop");
 
         }
         //======MODE1 COMPETITION==CHOICE DEVICE TYPE
@@ -345,8 +346,8 @@ public class QRCodeManager_V2 : MonoBehaviour
     }
 
     /// <summary>
-    /// Joins pieces 1 onward without a separator; an array of length 1 or less gives an empty
-    /// string.
+    /// Joins pieces 1 onward with the ':' they were split on; an array of length 1 or less gives
+    /// an empty string.
     /// </summary>
     private string MergedArrayOfStringFrom2ndIndex(string[] strArr)
     {
@@ -355,7 +356,7 @@ public class QRCodeManager_V2 : MonoBehaviour
         {
             for (int i = 1; i < strArr.Length; i++)
             {
-                usefullInfo = usefullInfo + strArr[i];
+                usefullInfo = usefullInfo + (i > 1 ? ":" : "") + strArr[i];
             }
         }
         catch (Exception ex)
@@ -453,8 +454,8 @@ public class QRCodeManager_V2 : MonoBehaviour
                             case "LibRace" :
                                 Debug.Log("displayBarcodeCourse switch MyInfoSplit[1]  : <" + MyInfoSplit2[1] + ">");
                                 // The race label is rebuilt from every piece after the name,
-                                // because a label containing ':' is split too. The colons
-                                // themselves are lost: "LibRace:A:B" becomes "AB".
+                                // because a label containing ':' is split too, with its colons:
+                                // "LibRace:A:B" becomes "A:B".
                                 MyCourse.LibRace = MergedArrayOfStringFrom2ndIndex(MyInfoSplit2);
                                 Debug.Log("displayBarcodeCourse switch LibRace  : <" + MyCourse.LibRace + ">");
                                 break;
@@ -906,9 +907,9 @@ public class QRCodeManager_V2 : MonoBehaviour
 
     public IEnumerator StopCamera()
     {
-        // Clearing back means a later OnReady handler would throw on back, so StartCam cannot
-        // reuse this component's preview after this runs.
-        back = null;
+        // Only the camera image is cleared from back, so a later StartCam's OnReady handler reuses
+        // this component's preview.
+        back.texture = null;
         this.BarcodeScanner.Destroy();
         // After this, Update skips the scanner and StopScan only logs a warning.
         this.BarcodeScanner = null;

@@ -161,7 +161,7 @@ public class CompetitionTests
             "scan IdTeam:7;IdRace:12;LibRace:Grand:Prix;Longueur:12.5;TempsMax:3;GoMode:auto;RaceCat:XYZ;Temps_rand:800", "wait 1",
             "get RetourNomCourse", "get RetourModeCourse", "get RetourModeDepartCourse", "get RetourLongueurCourse", "get RetourTempsMaxCourse"),
             "--server", server.Url);
-        Assert.Contains("text=\"GrandPrix\"", a["get RetourNomCourse"]);
+        Assert.Contains("text=\"Grand:Prix\"", a["get RetourNomCourse"]);
         Assert.Contains("text=\"standard\"", a["get RetourModeCourse"]);
         Assert.Contains("text=\"Manuel\"", a["get RetourModeDepartCourse"]);
         Assert.Contains("text=\"12.5\"", a["get RetourLongueurCourse"]);
