@@ -133,6 +133,10 @@ public class ManagerDifferencesTrainingCompetition : MonoBehaviour
     void OnEnable(){
         AppState.Instance.ModeAppChanged += UpdateUIDependingOnAppMode;
         AppState.Instance.ModifCartoAllowedChanged += OnModifCartoAllowedChanged;
+        // Deactivation stopped the Wi-Fi polling but left its flag set: it resumes here.
+        if (updateWifiNameCoroutRunning){
+            wifiNameCoroutine = StartCoroutine(UpdateUIWifiName());
+        }
     }
     void OnDisable(){
         AppState.Instance.ModeAppChanged -= UpdateUIDependingOnAppMode;
@@ -145,17 +149,16 @@ public class ManagerDifferencesTrainingCompetition : MonoBehaviour
         string ssidLabel = "Non connecté";
         try 
         {
-            using (AndroidJavaObject unityObject = new
-                    AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject unityObject = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 using (AndroidJavaObject context = unityObject.Call<AndroidJavaObject>("getSystemService", "wifi"))
                 {
 
                     if (context.Call<int>("getWifiState") == 3){
-                        AndroidJavaObject info = context.Call<AndroidJavaObject>("getConnectionInfo");
-
                         // Android returns the SSID in quotes, or a placeholder when it cannot be
                         // read.
+                        using (AndroidJavaObject info = context.Call<AndroidJavaObject>("getConnectionInfo"))
                         ssidLabel =  info.Call<string>("getSSID");
                     }
                     else{

@@ -43,13 +43,12 @@ public class ManagerWifiInfo : MonoBehaviour
         if (APILevel < 31) {
         try 
         {
-            using (AndroidJavaObject unityObject = new
-                    AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject unityObject = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 using (AndroidJavaObject context = unityObject.Call<AndroidJavaObject>("getSystemService", "wifi"))
                 {
-                            AndroidJavaObject info = context.Call<AndroidJavaObject>("getConnectionInfo");
-
+                            using (AndroidJavaObject info = context.Call<AndroidJavaObject>("getConnectionInfo"))
                             AppState.Instance.ConnectedWifiName =  info.Call<string>("getSSID");
                 }
             }
