@@ -111,9 +111,7 @@ public class AppState : MonoBehaviour
         set
         {
             teamName = value;
-            // Invoked without a null check, so assigning TeamName before any listener subscribes
-            // throws.
-            TeamNameChanged.Invoke(value);
+            TeamNameChanged?.Invoke(value);
         }
     }
     public ModeApp CurrentMode
@@ -165,9 +163,7 @@ public class AppState : MonoBehaviour
         {
             Debug.LogWarning("BM AppState : BluetoothConnected <- "+value);
             bluetoothConnected = value;
-            // Unlike most setters, this invokes without a null check, so setting it with no
-            // subscriber throws NullReferenceException.
-            BluetoothStateChanged.Invoke(value);
+            BluetoothStateChanged?.Invoke(value);
         }
     }
     public string ConnectedEngineName
@@ -180,9 +176,7 @@ public class AppState : MonoBehaviour
         set
         {
             connectedEngineName = value;
-            // Also invoked without a null check; at least one listener must be subscribed before
-            // the engine name is set.
-            NameEngineChanged.Invoke(value);
+            NameEngineChanged?.Invoke(value);
         }
     }
     public string ConnectedWifiName
@@ -201,12 +195,12 @@ public class AppState : MonoBehaviour
 
     void Awake()
     {
-        // A second AppState destroys its own GameObject, but instance is still reassigned to it
-        // below because there is no return.
+        // A second AppState destroys its own GameObject and leaves instance to the first one.
         if (instance != null && instance != this)
         {
             Debug.LogError("DESTROYING APPSTATE");
             Destroy(this.gameObject);
+            return;
         }
         instance = this;
 

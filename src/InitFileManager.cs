@@ -39,12 +39,12 @@ public class InitFileManager : MonoBehaviour
 
 	private void Awake()
 	{
-		// A second instance destroys its own object but still takes over the static reference
-		// below.
+		// A second instance destroys its own object and leaves the static reference to the first.
 		if (InitFileManager.instance != null && InitFileManager.instance != this)
 		{
 			Debug.LogError("DESTROYING InitFileManager");
 			UnityEngine.Object.Destroy(base.gameObject);
+			return;
 		}
 		InitFileManager.instance = this;
 	}

@@ -1,7 +1,9 @@
 using System.Text.RegularExpressions;
+using UnityEngine;
 
 // Jobs 1, 2, 3, 16 and 17: the start-up screen, the tutorial and menu, the team name, exit and the
-// small behaviours, through the scene the start builds.
+// small behaviours, through the scene the start builds (a second scene load and the screen helpers
+// through the classes themselves).
 public class StartTests
 {
     [Fact]
@@ -25,6 +27,19 @@ public class StartTests
         Assert.Contains("text=\"Entrainement \"", a[7]);
         Assert.Contains("text=\"CeC Version:1.0\"", a[8]);
         Assert.Matches(new Regex("text=\"\\d\\d:\\d\\d\""), a[9]);
+
+        // The scene loaded again: a second AppState and InitFileManager leave the first ones the
+        // singletons; AppState's setters need no listener.
+        AppState.Instance = null;
+        InitFileManager.Instance = null;
+        var state = new GameObject("AppState", typeof(AppState)).GetComponent<AppState>();
+        var files = new GameObject("InitFileManager", typeof(InitFileManager)).GetComponent<InitFileManager>();
+        new GameObject("Reloaded", typeof(AppState), typeof(InitFileManager));
+        Assert.Same(state, AppState.Instance);
+        Assert.Same(files, InitFileManager.Instance);
+        state.BluetoothConnected = true;
+        state.ConnectedEngineName = "Gauche";
+        Assert.Equal("Gauche", state.ConnectedEngineName);
     }
 
     [Fact]
