@@ -8,7 +8,7 @@ public class PinToSafeArea : MonoBehaviour {
     // Use this for initialization
     void Start () {
         //Get parent RectTransform
-        parentRectTransform = GetComponentInParent<RectTransform>();
+        parentRectTransform = transform.parent.GetComponentInParent<RectTransform>();
     }
 	
 	// Update is called once per frame
@@ -30,15 +30,13 @@ public class PinToSafeArea : MonoBehaviour {
         // offsetMax is measured inward from the top-right corner, so the right and top insets are
         // negative.
         float maxX = -(Screen.width - safeArea.xMax) * pixelToGUIScale;
-        float minY = -safeArea.yMin * pixelToGUIScale;
-        float maxY = (Screen.height - safeArea.yMax) * pixelToGUIScale;
+        float minY = safeArea.yMin * pixelToGUIScale;
+        float maxY = -(Screen.height - safeArea.yMax) * pixelToGUIScale;
 
         //Set our object to it
         RectTransform myRect = GetComponent<RectTransform>();
-        // The names are crossed: maxY holds the bottom inset here and minY the top inset below, in
-        // the sign each offset needs.
-        myRect.offsetMin = new Vector2(minX, maxY);
-        myRect.offsetMax = new Vector2(maxX, minY);
+        myRect.offsetMin = new Vector2(minX, minY);
+        myRect.offsetMax = new Vector2(maxX, maxY);
 
         //Cache our safearea
         lastSafeArea = Screen.safeArea;

@@ -15,8 +15,10 @@ public class aspect_filter : MonoBehaviour
         Rect size_viewport_OBJ = viewportOBJ.GetComponent<RectTransform>().rect;
         
 
-        // Only changes the local copy xy; the size of neither rect is changed.
+        // Gives this rect the viewport object's size, whatever its anchors.
         xy.Set(size_viewport_OBJ.width, size_viewport_OBJ.height);
+        this.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, xy.x);
+        this.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, xy.y);
 
     }
 

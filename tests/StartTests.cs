@@ -120,6 +120,32 @@ public class StartTests
         Assert.Contains("options=[Noir*|Bleu*|Vert*|Cyan*|Rouge*|Magenta*|Jaune*|Blanc*]", a[4]);
         // 2 is 00000010: red 0, green 0, blue 2/3.
         Assert.Contains("color=RGBA(0.000, 0.000, 0.667, 1.000)", a[8]);
+
+        // The safe area of a notched phone (50 px each side, 100 below, 200 above), then another one;
+        // the QR scan's back takes its panel's size.
+        var canvas = new GameObject("Canvas");
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        var pin = (RectTransform)new GameObject("SafeArea", typeof(PinToSafeArea)).transform;
+        pin.SetParent(canvas.transform, false);
+        pin.anchorMin = Vector2.zero;
+        pin.anchorMax = new Vector2(1, 1);
+        pin.sizeDelta = Vector2.zero;
+        var panel = new GameObject("PanelScanQR");
+        ((RectTransform)panel.transform).sizeDelta = new Vector2(800, 600);
+        var back = new GameObject("back", typeof(aspect_filter));
+        back.transform.SetParent(panel.transform, false);
+        back.GetComponent<aspect_filter>().viewportOBJ = panel;
+        UnityEngine.Rect full = Screen.safeArea;
+        Screen.safeArea = new UnityEngine.Rect(50, 100, Screen.width - 100, Screen.height - 300);
+        Engine.Frame();
+        Assert.Equal(new Vector2(50, 100), pin.offsetMin);
+        Assert.Equal(new Vector2(-50, -200), pin.offsetMax);
+        Assert.Equal(new Vector2(800, 600), ((RectTransform)back.transform).rect.size);
+        Screen.safeArea = new UnityEngine.Rect(0, 80, Screen.width, Screen.height - 230);
+        Engine.Frame();
+        Screen.safeArea = full;
+        Assert.Equal(new Vector2(0, 80), pin.offsetMin);
+        Assert.Equal(new Vector2(0, -150), pin.offsetMax);
     }
 
     [Fact]

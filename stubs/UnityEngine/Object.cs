@@ -224,6 +224,14 @@ namespace UnityEngine
                 return new Rect(-pivot.x * w, -pivot.y * h, w, h);
             }
         }
+        public enum Axis { Horizontal, Vertical }
+        /// <summary>Gives the rect that size along the axis, keeping the anchors.</summary>
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Vector2 s = ParentSize;
+            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size - (anchorMax.x - anchorMin.x) * s.x, sizeDelta.y);
+            else sizeDelta = new Vector2(sizeDelta.x, size - (anchorMax.y - anchorMin.y) * s.y);
+        }
         public Vector2 offsetMin
         {
             get => anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y);
