@@ -73,7 +73,7 @@ public class InitFileManager : MonoBehaviour
 		{
 			// The file layout is fixed by line order: tutoDone, rname, rmode, rstartmode, rlength,
 			// rmduration, as written by WriteTutoDoneFromTextFile.
-			StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/CeC/LastSession.txt");
+			using StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/CeC/LastSession.txt");
 			// Skips the tutoDone line; its value is read separately by GetTutoDoneFromTextFile.
 			streamReader.ReadLine().Split(new char[]
 			{
@@ -105,7 +105,7 @@ public class InitFileManager : MonoBehaviour
 			{
 				// A malformed or missing length falls back to 15 instead of discarding the whole
 				// record.
-				raceLength = float.Parse(lengthParts[1].StringFilter(charsToRemove));
+				raceLength = float.Parse(lengthParts[1].StringFilter(charsToRemove), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -118,7 +118,7 @@ public class InitFileManager : MonoBehaviour
 			float raceDuration;
 			try
 			{
-				raceDuration = float.Parse(durationParts[1].StringFilter(charsToRemove));
+				raceDuration = float.Parse(durationParts[1].StringFilter(charsToRemove), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -151,7 +151,7 @@ public class InitFileManager : MonoBehaviour
 		}
 		try
 		{
-			StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/CeC/LastSession.txt");
+			using StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/CeC/LastSession.txt");
 			string tutoValue = streamReader.ReadLine().Split(new char[]
 			{
 				'='
@@ -193,12 +193,11 @@ public class InitFileManager : MonoBehaviour
 			streamWriter.WriteLine("rmode=" + AppState.Instance.CurrentRaceInfo.raceMode);
 			streamWriter.WriteLine("rstartmode=" + AppState.Instance.CurrentRaceInfo.startMode);
 			RaceInfo currentRaceInfo = AppState.Instance.CurrentRaceInfo;
-			// float.ToString uses the current culture, and float.Parse reads with it too, so a
-			// change of device locale between sessions can make the value fall back to its
-			// default.
-			streamWriter.WriteLine("rlength=" + currentRaceInfo.raceLength.ToString());
+			// Written and read with the invariant culture, so a change of device locale between
+			// sessions reads the same value back.
+			streamWriter.WriteLine("rlength=" + currentRaceInfo.raceLength.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			currentRaceInfo = AppState.Instance.CurrentRaceInfo;
-			streamWriter.WriteLine("rmduration=" + currentRaceInfo.maxTime.ToString());
+			streamWriter.WriteLine("rmduration=" + currentRaceInfo.maxTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			streamWriter.Close();
 		}
 		catch (Exception ex)
