@@ -44,6 +44,7 @@ public class AnimationControl_V2 : MonoBehaviour
     public void PlayAnime()
     {
         int count = 0;
+        sequence?.Kill();
         sequence = DOTween.Sequence();
 
         // The dot index doubles as the TargetButtons index, so TargetButtons needs at least as

@@ -21,6 +21,7 @@ public class OpenMenu : MonoBehaviour
     void ShowMenu()
     {
         int i = 0;
+        ObjectList.Clear();
         foreach (var item in Container.GetComponentsInChildren<Transform>())
         {
             if(item.parent == Container.transform)
@@ -29,8 +30,8 @@ public class OpenMenu : MonoBehaviour
             }
         }
 
-        // FindIndex gives -1 if no child has that name. ObjectList is never cleared, so later
-        // opens add repeat names, but the first match stays the same.
+        // FindIndex gives -1 if no child has that name. ObjectList is cleared first, so the index
+        // follows the children's order at this click.
         i = ObjectList.FindIndex(x=> x.CompareTo("Panel menu") == 0);
 
         PanelScrollView.LerpToPage(i);

@@ -23,6 +23,7 @@ public class OpenMenu_V2 : MonoBehaviour
     private void ShowMenu()//Open the menu
     {
         int IndexObjAimed = 0;
+        ObjectList.Clear();
         // GetComponentsInChildren walks the whole subtree and includes the content object itself.
         // The parent test keeps only direct children, so pages count in hierarchy order.
         foreach (Transform child in uiDirectory.PanelScrollViewContent.GetComponentsInChildren<Transform>())
@@ -33,9 +34,8 @@ public class OpenMenu_V2 : MonoBehaviour
             }
         }
 
-        // FindIndex gives -1 when no direct child is named exactly "Panel menu". The list keeps
-        // names from earlier clicks, so the index is the first match across everything added so
-        // far.
+        // FindIndex gives -1 when no direct child is named exactly "Panel menu". The list is
+        // cleared first, so the index follows the children's order at this click.
         IndexObjAimed = ObjectList.FindIndex(x => x.CompareTo("Panel menu") == 0);
 
         //go to the element with Name == Panel menu

@@ -77,9 +77,7 @@ public class TestOnClick : MonoBehaviour
 
             int indexToFullInsubChar = 0;
 
-            // The loop stops one short of the full length, so the last character is never copied
-            // and indexLetterToPutFirst only drops a letter when it is below Length - 1.
-            for (int indexSufChar = 0; indexSufChar < (suffix2Shuf.Length -1) ; indexSufChar++)
+            for (int indexSufChar = 0; indexSufChar < suffix2Shuf.Length ; indexSufChar++)
             {
                 if (indexSufChar != indexLetterToPutFirst)
                 {
