@@ -1,7 +1,9 @@
 using System.Text.RegularExpressions;
+using UnityEngine;
 
 // Jobs 1, 2, 3, 16 and 17: the start-up screen, the tutorial and menu, the team name, exit and the
-// small behaviours, through the scene the start builds.
+// small behaviours, through the scene the start builds (a second scene load and the screen helpers
+// through the classes themselves).
 public class StartTests
 {
     [Fact]
@@ -25,6 +27,19 @@ public class StartTests
         Assert.Contains("text=\"Entrainement \"", a[7]);
         Assert.Contains("text=\"CeC Version:1.0\"", a[8]);
         Assert.Matches(new Regex("text=\"\\d\\d:\\d\\d\""), a[9]);
+
+        // The scene loaded again: a second AppState and InitFileManager leave the first ones the
+        // singletons; AppState's setters need no listener.
+        AppState.Instance = null;
+        InitFileManager.Instance = null;
+        var state = new GameObject("AppState", typeof(AppState)).GetComponent<AppState>();
+        var files = new GameObject("InitFileManager", typeof(InitFileManager)).GetComponent<InitFileManager>();
+        new GameObject("Reloaded", typeof(AppState), typeof(InitFileManager));
+        Assert.Same(state, AppState.Instance);
+        Assert.Same(files, InitFileManager.Instance);
+        state.BluetoothConnected = true;
+        state.ConnectedEngineName = "Gauche";
+        Assert.Equal("Gauche", state.ConnectedEngineName);
     }
 
     [Fact]
@@ -105,6 +120,32 @@ public class StartTests
         Assert.Contains("options=[Noir*|Bleu*|Vert*|Cyan*|Rouge*|Magenta*|Jaune*|Blanc*]", a[4]);
         // 2 is 00000010: red 0, green 0, blue 2/3.
         Assert.Contains("color=RGBA(0.000, 0.000, 0.667, 1.000)", a[8]);
+
+        // The safe area of a notched phone (50 px each side, 100 below, 200 above), then another one;
+        // the QR scan's back takes its panel's size.
+        var canvas = new GameObject("Canvas");
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        var pin = (RectTransform)new GameObject("SafeArea", typeof(PinToSafeArea)).transform;
+        pin.SetParent(canvas.transform, false);
+        pin.anchorMin = Vector2.zero;
+        pin.anchorMax = new Vector2(1, 1);
+        pin.sizeDelta = Vector2.zero;
+        var panel = new GameObject("PanelScanQR");
+        ((RectTransform)panel.transform).sizeDelta = new Vector2(800, 600);
+        var back = new GameObject("back", typeof(aspect_filter));
+        back.transform.SetParent(panel.transform, false);
+        back.GetComponent<aspect_filter>().viewportOBJ = panel;
+        UnityEngine.Rect full = Screen.safeArea;
+        Screen.safeArea = new UnityEngine.Rect(50, 100, Screen.width - 100, Screen.height - 300);
+        Engine.Frame();
+        Assert.Equal(new Vector2(50, 100), pin.offsetMin);
+        Assert.Equal(new Vector2(-50, -200), pin.offsetMax);
+        Assert.Equal(new Vector2(800, 600), ((RectTransform)back.transform).rect.size);
+        Screen.safeArea = new UnityEngine.Rect(0, 80, Screen.width, Screen.height - 230);
+        Engine.Frame();
+        Screen.safeArea = full;
+        Assert.Equal(new Vector2(0, 80), pin.offsetMin);
+        Assert.Equal(new Vector2(0, -150), pin.offsetMax);
     }
 
     [Fact]
