@@ -160,10 +160,10 @@ public class CartomoteurV2 : MonoBehaviour
         ToggleLocker.GetComponent<Toggle>().isOn = false;
         SelectedPoint = 0;
         NumberOfPoint = 0;
+        // The slider range spans the whole duration until a point is selected and RegulateSlider
+        // sets a real interval.
         TimeSlider.maxValue = MaxDuration;
-        // Leaves the slider range at 0..0 until a point is selected and RegulateSlider sets a real
-        // interval.
-        TimeSlider.maxValue = 0;
+        TimeSlider.minValue = 0;
         TimeSlider.value = 0;
         // Resets the slider to span the whole graph width, with no neighbours limiting it.
         TimeSlider.gameObject.transform.localPosition = new Vector3(0, FondArrowBleu.transform.localPosition.y);
@@ -241,12 +241,12 @@ public class CartomoteurV2 : MonoBehaviour
                         foreach (CartoMoteur carto in ListCarto2Compare)
                         {
                             // Takes everything after the 13-character prefix as an integer key. A
-                            // matching name must end in an integer that no other saved name uses,
-                            // or Parse or Add throws.
-                            if (carto.NomCarto.Contains("Entrainement "))
+                            // suffix that is not an integer is skipped, and a number used twice is
+                            // kept once.
+                            if (carto.NomCarto.Contains("Entrainement ") && int.TryParse(carto.NomCarto.Substring(13, carto.NomCarto.Length - 13), out int num))
                             {
                                 Debug.Log("hello " + carto.NomCarto.Substring(13, carto.NomCarto.Length - 13));
-                                NomToCompare.Add(int.Parse(carto.NomCarto.Substring(13, carto.NomCarto.Length - 13)), carto.NomCarto);//nom finissant par un Entier
+                                NomToCompare[num] = carto.NomCarto;//nom finissant par un Entier
                             }
                         }
                         while (NomToCompare.ContainsKey(i))
@@ -300,7 +300,7 @@ public class CartomoteurV2 : MonoBehaviour
     /// </summary>
     public void InstantiatePointOnGraph(float speed, float time, float MaxDurationSaved,int number, RectTransform graph)
     {
-        GameObject NewPoint = new GameObject();
+        GameObject NewPoint;
         NewPoint = Instantiate(PrefabPoint, new Vector3(graph.rect.width * (time * MaxDuration / MaxDurationSaved), ((speed / MaxSpeed) * graph.rect.height), 0), graph.transform.rotation, graph.transform);
 
         // Temporary position only. ValueSpeed and ValueTime below move the point to its real
@@ -345,7 +345,7 @@ public class CartomoteurV2 : MonoBehaviour
     /// </summary>
     public void InstantiatePointOnEditGraph(float speed, float time, float MaxDurationSaved,int number)
     {
-        GameObject NewPoint = new GameObject();
+        GameObject NewPoint;
         NewPoint = Instantiate(PrefabPoint, new Vector3(ContainerGraph.rect.width * (time * MaxDuration / MaxDurationSaved), ((speed / MaxSpeed) * ContainerGraph.rect.height), 0), ContainerGraph.transform.rotation, ContainerGraph.transform);
         NewPoint.GetComponent<RectTransform>().anchoredPosition = new Vector2(ContainerGraph.rect.width, 0);//pas sur de l'équivalence entre les deux
         Debug.Log(ContainerGraph.rect.height);
@@ -520,7 +520,7 @@ public class CartomoteurV2 : MonoBehaviour
             else if (ListOfLine.Count < 1)
             {
                 float distanceBetweenPointToOrigin = Mathf.Sqrt(Mathf.Pow(ListPoint[SelectOne - 1].GetComponent<RectTransform>().localPosition.x - OriginOfGraph.GetComponent<RectTransform>().localPosition.x, 2) + Mathf.Pow(ListPoint[SelectOne - 1].GetComponent<RectTransform>().localPosition.y - OriginOfGraph.GetComponent<RectTransform>().localPosition.y, 2));
-                GameObject NewLine = new GameObject();
+                GameObject NewLine;
                 NewLine = Instantiate(PrefabLine, ContainerGraphLine.transform);
                 NewLine.GetComponent<RectTransform>().sizeDelta = new Vector2(distanceBetweenPointToOrigin, WidthLine);
                 NewLine.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
@@ -559,7 +559,7 @@ public class CartomoteurV2 : MonoBehaviour
         else if (ListOfLine.Count < SelectOne)
         {
             float distanceBetweenPoints = Mathf.Sqrt(Mathf.Pow(ListPoint[SelectOne - 1].GetComponent<RectTransform>().localPosition.x - ListPoint[SelectOne - 2].GetComponent<RectTransform>().localPosition.x, 2) + Mathf.Pow(ListPoint[SelectOne - 1].GetComponent<RectTransform>().localPosition.y - ListPoint[SelectOne - 2].GetComponent<RectTransform>().localPosition.y, 2));
-            GameObject NewLine = new GameObject();
+            GameObject NewLine;
             NewLine = Instantiate(PrefabLine, ContainerGraphLine.transform);
             NewLine.GetComponent<RectTransform>().sizeDelta = new Vector2(distanceBetweenPoints, WidthLine);
             NewLine.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
@@ -930,7 +930,7 @@ public class CartomoteurV2 : MonoBehaviour
     {
         int i = 0;
         
-        foreach (float temp in ListTime)
+        foreach (float temp in ListTime.ToArray())
         {
             ListTime[i] = Mathf.Round(temp / AncientDuration * MaxDuration);
             Debug.Log("element n°" + i + ": " + ListTime[i]);
