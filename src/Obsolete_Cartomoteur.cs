@@ -94,8 +94,8 @@ public class Obsolete_Cartomoteur : MonoBehaviour
 
         ControlSizeToggleNewCarto();
 
-        // A listener is added on every call, so each new carto stacks one more ToggleCarto handler
-        // on the locker.
+        // The locker's handler from an earlier call is removed first, so it runs ToggleCarto once.
+        ToggleLocker.GetComponent<Toggle>().onValueChanged.RemoveAllListeners();
         ToggleLocker.GetComponent<Toggle>().onValueChanged.AddListener((value) => 
         {
             ToggleCarto(value);
@@ -132,6 +132,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
 
                 // selectedToggle is read when the slider moves, not when the listener is added, so
                 // moving a slider writes power to the current zone.
+                i.GetComponent<Slider>().onValueChanged.RemoveAllListeners();
                 i.GetComponent<Slider>().onValueChanged.AddListener((value) =>
                 {
                     Powerlist(value, selectedToggle);
@@ -146,11 +147,9 @@ public class Obsolete_Cartomoteur : MonoBehaviour
     {
         foreach (var item in Toggles)
         {
-            // Empty handlers are added to the old toggles before the list is rebuilt; they do
-            // nothing and are never removed.
-            item.GetComponent<Toggle>().onValueChanged.AddListener((value) =>
-            {
-            });
+            // The old toggles' handlers are removed before the list is rebuilt, so
+            // ControlSizeToggleNewCarto gives each toggle one ToggleActivator handler.
+            item.GetComponent<Toggle>().onValueChanged.RemoveAllListeners();
             item.GetComponent<Toggle>().isOn = false;
         }
         PowerList.Clear();
@@ -541,11 +540,11 @@ public class Obsolete_Cartomoteur : MonoBehaviour
                 {
                     item.text = "0";
                 }
-                else if (ManagerCourse.TempsMaxCourseInput.text!="")
+                else if (float.TryParse(ManagerCourse.TempsMaxCourseInput.text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float TempsMax))
                 {
                     // InvariantCulture reads the input with a dot as the decimal mark on every
-                    // device locale.
-                    TimeFloat = float.Parse(ManagerCourse.TempsMaxCourseInput.text, CultureInfo.InvariantCulture) -  test;
+                    // device locale; text that is not a number yet is skipped like an empty field.
+                    TimeFloat = TempsMax -  test;
                     item.text = Mathf.Round(TimeFloat).ToString();
                 }
                 
@@ -554,9 +553,9 @@ public class Obsolete_Cartomoteur : MonoBehaviour
 
             else
             {
-                if (ManagerCourse.TempsMaxCourseInput.text != "")
+                if (float.TryParse(ManagerCourse.TempsMaxCourseInput.text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float TempsMax))
                 {
-                    TimeFloat = TimePercentageMemo[index] * float.Parse(ManagerCourse.TempsMaxCourseInput.text, CultureInfo.InvariantCulture);
+                    TimeFloat = TimePercentageMemo[index] * TempsMax;
                     item.text = Mathf.Round(TimeFloat).ToString();
                 }
             }
