@@ -133,7 +133,7 @@ public class CartomoteurV2_V2 : MonoBehaviour
         SelectedPoint = 0;
         NumberOfPoint = 0;
         SliderTime.maxValue = MaxDuration;
-        SliderTime.maxValue = 0;
+        SliderTime.minValue = 0;
         SliderTime.value = 0;
         SliderTime.gameObject.transform.localPosition = new Vector3(0,OriginForSliders.transform.localPosition.y);
         SliderTime.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(GraphBoundaries.rect.width, SliderTime.gameObject.GetComponent<RectTransform>().sizeDelta.y);
@@ -411,13 +411,13 @@ public class CartomoteurV2_V2 : MonoBehaviour
         // The name field is cleared even when nothing was saved. With no points, CurrentCarto
         // keeps its earlier value for the log line below.
         uiDirectory.InputEditCartoSaveDiscardName.text = "";
-        Debug.Log("CM SaveCarto 8 SaveCartoed... : Name : " + AppState.Instance.CurrentCarto.NomCarto);
+        Debug.Log("CM SaveCarto 8 SaveCartoed... : Name : " + AppState.Instance.CurrentCarto?.NomCarto);
 
     }
 
     public void InstantiatePointOnGraph(float speed, float time, float MaxDurationSaved, int number, RectTransform graph)
     {
-        GameObject point_Zone = new GameObject();
+        GameObject point_Zone;
         // The position passed here is replaced on the next line by anchoredPosition; ValueTime and
         // ValueSpeed below set the real place.
         point_Zone = Instantiate(PrefabPoint, new Vector3(graph.rect.width * (time * MaxDuration / MaxDurationSaved), (speed / MaxSpeed) * graph.rect.height, 0), graph.transform.rotation, graph.transform);
@@ -452,7 +452,7 @@ public class CartomoteurV2_V2 : MonoBehaviour
 
     public void InstantiateNewPointOnGraph()
     {
-        GameObject point_Zone = new GameObject();
+        GameObject point_Zone;
         point_Zone = Instantiate(PrefabPoint, new Vector3(GraphBoundaries.rect.width, 0 * GraphBoundaries.rect.height, 0), GraphBoundaries.transform.rotation, GraphBoundaries.transform);
         point_Zone.GetComponent<RectTransform>().anchoredPosition = new Vector2(GraphBoundaries.rect.width, 0);
         Debug.Log(GraphBoundaries.rect.height);
@@ -581,7 +581,7 @@ public class CartomoteurV2_V2 : MonoBehaviour
             {
                 float line_Zone_One;
                 line_Zone_One = Mathf.Sqrt(Mathf.Pow(ListPoint[SelectOne - 1].GetComponent<RectTransform>().localPosition.x - OriginOfGraph.GetComponent<RectTransform>().localPosition.x, 2) + Mathf.Pow(ListPoint[SelectOne - 1].GetComponent<RectTransform>().localPosition.y - OriginOfGraph.GetComponent<RectTransform>().localPosition.y, 2));
-                GameObject line_Zone = new GameObject();
+                GameObject line_Zone;
                 line_Zone = Instantiate(PrefabLine, ContainerGraphLine.transform);
                 line_Zone.GetComponent<RectTransform>().sizeDelta = new Vector2(line_Zone_One, WidthLine);
                 line_Zone.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
@@ -625,7 +625,7 @@ public class CartomoteurV2_V2 : MonoBehaviour
             {
                 float line_Zone_One;
                 line_Zone_One = Mathf.Sqrt(Mathf.Pow(ListPoint[SelectOne - 1].GetComponent<RectTransform>().localPosition.x - ListPoint[SelectOne - 2].GetComponent<RectTransform>().localPosition.x, 2) + Mathf.Pow(ListPoint[SelectOne - 1].GetComponent<RectTransform>().localPosition.y - ListPoint[SelectOne - 2].GetComponent<RectTransform>().localPosition.y, 2));
-                GameObject line_Zone = new GameObject();
+                GameObject line_Zone;
                 line_Zone = Instantiate(PrefabLine, ContainerGraphLine.transform);
                 line_Zone.GetComponent<RectTransform>().sizeDelta = new Vector2(line_Zone_One, WidthLine);
                 line_Zone.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);

@@ -56,6 +56,7 @@ public class UIButtonAddCarto : MonoBehaviour
             // Gestion object UI
 
             ContainerButton.SetActive(false);
+            ButtonList.Clear();
             ContainerSlider.SetActive(true);
             FlecheIndication.SetActive(false);
             AddCartoButton.SetActive(true);

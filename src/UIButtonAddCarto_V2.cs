@@ -40,6 +40,7 @@ public class UIButtonAddCarto_V2 : MonoBehaviour
         if(CourseConfig.OkAllDefine == true)
         {
             uiDirectory.PanelAddCartoButtons.SetActive(false);
+            ButtonList.Clear();
             uiDirectory.PanelCartoDisplay.SetActive(true);
             uiDirectory.ArrowHintCarto.SetActive(false);
             uiDirectory.TextHintCarto.gameObject.SetActive(false);
