@@ -62,7 +62,7 @@ public class SavingCarto : MonoBehaviour
                 var ToLoad=Data_reader_write_Carto.Load(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
                 foreach (CartoMoteur CMtr in ToLoad.multiple_you)
                 {
-                    GameObject CartoLoader= new GameObject();
+                    GameObject CartoLoader;
                     CartoLoader = Instantiate(PrefabCartoSave, ContainerSavedCarto.transform);
                     List<Zones> zonesToLoad = new List<Zones>();
                     float MaxTimeToSet = CMtr.MaxDuration;
@@ -91,8 +91,8 @@ public class SavingCarto : MonoBehaviour
                         .gameObject
                         .GetComponent<UILineRenderer>()
                         .m_points = lis.ToArray();
-                    // Delete removes the first saved map whose name matches, so maps with
-                    // duplicate names are removed in file order. If no name matches, counter
+                    // Delete removes the first saved map whose name and save date match, so of
+                    // two maps with the same name the one tapped goes. If none matches, counter
                     // equals Count and RemoveAt throws.
                     CartoLoader.transform.Find("Button poubelle").gameObject.GetComponent<Button>().onClick.AddListener(delegate
                     {
@@ -103,7 +103,7 @@ public class SavingCarto : MonoBehaviour
                         int counter = 0;
                         foreach (CartoMoteur tempMoteur in SavingTemp)
                         {
-                            if (tempMoteur.NomCarto.Equals(CartoName))
+                            if (tempMoteur.NomCarto.Equals(CartoName) && tempMoteur.DateSave == CMtr.DateSave)
                             {
                                 break;
                             }
@@ -218,7 +218,7 @@ public class SavingCarto : MonoBehaviour
         // LoadingCartoPanelCreation will pick the map up from the file.
         if (ContainerSavedCarto.transform.childCount != 0)
         {         
-            GameObject CartoLoader= new GameObject();
+            GameObject CartoLoader;
             CartoLoader = Instantiate(PrefabCartoSave, ContainerSavedCarto.transform);
             List<Zones> zonesToLoad = new List<Zones>();
             float MaxTimeToSet = savingRes.MaxDuration;
@@ -250,7 +250,7 @@ public class SavingCarto : MonoBehaviour
                 int counter = 0;
                 foreach (CartoMoteur tempMoteur in SavingTemp)
                 {
-                    if (tempMoteur.NomCarto.Equals(CartoName))
+                    if (tempMoteur.NomCarto.Equals(CartoName) && tempMoteur.DateSave == savingRes.DateSave)
                     {
                         break;
                     }

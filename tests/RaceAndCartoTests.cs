@@ -140,4 +140,29 @@ public class RaceAndCartoTests
         Assert.Contains("text=\"Entrainement 1\"", a[2]);
         Assert.Contains("text=\"Entrainement 3\"", a[5]);
     }
+
+    [Fact]
+    public void DeleteRemovesTheTappedOfTwoNamesakes()
+    {
+        string data = AppSession.NewDataDir();
+        var file = new Data_reader_write_Carto();
+        foreach (string date in new[] { "01/02/2024 10:00:00", "01/02/2024 11:00:00" })
+        {
+            CartoMoteur carto = CartoMoteur.GetDefaultCartomoteur();
+            carto.NomCarto = "Fusee";
+            carto.DateSave = date;
+            file.multiple_you.Add(carto);
+        }
+        Directory.CreateDirectory(Path.Combine(data, "CartoMoteur"));
+        file.Save(Path.Combine(data, "CartoMoteur", "SauvegardeCarto.xml"));
+        // The start taps the first active match, so the first entry is hidden to reach the second's bin.
+        AppSession.Run(data, new[]
+        {
+            "call PanelLoadCartoList.SetActive true", "call SavingCarto.LoadingCartoPanelCreation",
+            "call PrefabCartoSave(Clone).SetActive false", "click PrefabCartoSave(Clone)/Button poubelle",
+        });
+        string xml = File.ReadAllText(Path.Combine(data, "CartoMoteur", "SauvegardeCarto.xml"));
+        Assert.Contains("10:00:00", xml);
+        Assert.DoesNotContain("11:00:00", xml);
+    }
 }
