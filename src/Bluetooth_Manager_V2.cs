@@ -822,9 +822,9 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
         Debug.Log("BMX : Reconnect : PrecedentDevice : " + PrecedentDevice);
             if(PrecedentDevice != "")
         {
-            // The battery polling loop is stopped before the reconnect and started again
-            // afterwards.
-            StopCoroutine(qRcode.Loop());
+            // The QR manager's connection polling loop is stopped before the reconnect and started
+            // again afterwards.
+            qRcode.StopCoroutine("Loop");
             
             Debug.Log("BMX : Reconnect 1");
             Disconnect();
@@ -832,7 +832,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             tryConnect();
             Debug.Log("BMX : Reconnect 3");
 
-            StartCoroutine(qRcode.Loop());
+            qRcode.StartCoroutine("Loop");
             Debug.Log("BMX : Reconnect 4");
             // The reconnect is done as two timed steps: connect to PrecedentDevice after 2 s, then
             // enable notifications 2 s later.
