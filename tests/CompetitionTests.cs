@@ -85,21 +85,10 @@ public class CompetitionTests
     public void ReplayWithoutDataGoesHome()
     {
         // A server that answers every call alike: raceafter says replay, with no data.
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
-        probe.Stop();
-        using var listener = new System.Net.HttpListener();
-        listener.Prefixes.Add(url);
-        listener.Start();
-        Task.Run(async () =>
-        {
-            byte[] reply = Encoding.UTF8.GetBytes("{\"err\":false,\"msg\":\"\",\"replay\":1}");
-            while (true) { var ctx = await listener.GetContextAsync(); ctx.Response.OutputStream.Write(reply); ctx.Response.Close(); }
-        });
+        using HttpListener listener = ServerAnswering("{\"err\":false,\"msg\":\"\",\"replay\":1}", out string url);
         var a = new Session(AppSession.NewDataDir(), CarTests.With(CarTests.Connect, "call PanelScanQR.SetActive false",
             "call WebExchangeManager.ChoiceModeUser 1", "click ButtonJoinRaceBlueButton", "wait 0.5", RaceQr, "wait 1",
-            "call ResultManager_V2.CloseResult", "call ResultManager_V2.ApplyRunValueOnReplay", "wait 1", "panels"), "--server", url + "api/");
+            "call ResultManager_V2.CloseResult", "call ResultManager_V2.ApplyRunValueOnReplay", "wait 1", "panels"), "--server", url);
         Assert.Contains("PanelHomeScreen", a["panels"]);
         Assert.DoesNotContain("PanelWaitingResp", a["panels"]);
     }
@@ -139,21 +128,28 @@ public class CompetitionTests
     [Fact]
     public void RacecheckRepliesWithoutDataKeepPolling()
     {
+        // A server whose replies carry no data entry: the race is never reported ready.
+        using HttpListener server = ServerAnswering("{\"err\":false,\"msg\":\"\"}", out string url);
+        var a = new Session(AppSession.NewDataDir(), CarTests.With(Joined, "click ButtonLaunchRaceReady", "wait 1", "get TextLaunchRaceWAIT"), "--server", url);
+        Assert.StartsWith("TextLaunchRaceWAIT: active", a["get TextLaunchRaceWAIT"]);
+    }
+
+    /// <summary>A server on a free port that gives every call the same reply.</summary>
+    static HttpListener ServerAnswering(string reply, out string url)
+    {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/api/";
+        url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/api/";
         probe.Stop();
-        // A server whose replies carry no data entry: the race is never reported ready.
-        using var server = new HttpListener();
+        var server = new HttpListener();
         server.Prefixes.Add(url);
         server.Start();
         Task.Run(() =>
         {
-            try { while (true) { HttpListenerContext c = server.GetContext(); c.Response.OutputStream.Write(Encoding.UTF8.GetBytes("{\"err\":false,\"msg\":\"\"}")); c.Response.Close(); } }
+            try { while (true) { HttpListenerContext c = server.GetContext(); c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(reply)); c.Response.Close(); } }
             catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException) { }
         });
-        var a = new Session(AppSession.NewDataDir(), CarTests.With(Joined, "click ButtonLaunchRaceReady", "wait 1", "get TextLaunchRaceWAIT"), "--server", url);
-        Assert.StartsWith("TextLaunchRaceWAIT: active", a["get TextLaunchRaceWAIT"]);
+        return server;
     }
 
     [Fact]
