@@ -1051,14 +1051,14 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                     // thousandths, rounded to 2 decimals. Bytes 1 = 0x2E and 2 = 0xE0 give 12000,
                     // so 12.00.
                     TRAME_TEST.TENSION = (float)Math.Round((float)((trameSolo[2] + 256 * trameSolo[1]) / 1000.0f), 2); ;
-                    byte[] tty = new byte[6];
-                    Array.Copy(trameSolo, 3, tty, 0, 6);
+                    byte[] wifiMac = new byte[6];
+                    Array.Copy(trameSolo, 3, wifiMac, 0, 6);
 
                     // BitConverter.ToString joins the six bytes as hex pairs separated by dashes.
-                    TRAME_TEST.MAC_ADRESSwifi = BitConverter.ToString(tty);
-                    byte[] tty1 = new byte[6];
-                    Array.Copy(trameSolo, 9, tty1, 0, 6);
-                    TRAME_TEST.MAC_ADRESSbluetooth = BitConverter.ToString(tty1);
+                    TRAME_TEST.MAC_ADRESSwifi = BitConverter.ToString(wifiMac);
+                    byte[] bluetoothMac = new byte[6];
+                    Array.Copy(trameSolo, 9, bluetoothMac, 0, 6);
+                    TRAME_TEST.MAC_ADRESSbluetooth = BitConverter.ToString(bluetoothMac);
 
                     TRAME_TEST.ID_ACCELERO_ADXL344 = trameSolo[15];
 
@@ -1089,16 +1089,16 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                         TRAME_TEST.ID_ACCELERO_LSM9D = "Absent";
                     }
 
-                    byte[] tty2 = new byte[4];
-                    Array.Copy(trameSolo, 27, tty2, 0, 4);
-                    TRAME_TEST.HW_SW_VERSIONATTINY = "HW:" + tty2[0] + "." + tty2[1] + ", SW:" + tty2[2] + "." + tty2[3];
+                    byte[] attinyVersion = new byte[4];
+                    Array.Copy(trameSolo, 27, attinyVersion, 0, 4);
+                    TRAME_TEST.HW_SW_VERSIONATTINY = "HW:" + attinyVersion[0] + "." + attinyVersion[1] + ", SW:" + attinyVersion[2] + "." + attinyVersion[3];
                     // Temperature is in tenths and current in thousandths. 250 gives 25.0 and 1500
                     // gives 1.500.
                     TRAME_TEST.TEMPERATURE_SENSOR = (float)((trameSolo[39] * 256 + trameSolo[40]) * 0.1f);
                     TRAME_TEST.ACTUAL_CURRENT = (float)((trameSolo[41] * 256 + trameSolo[42]) * 0.001f);
-                    byte[] tty3 = new byte[4];
-                    Array.Copy(trameSolo, 43, tty3, 0, 4);
-                    TRAME_TEST.STM32_VERSION = "HW:" + tty3[0] + "." + tty3[1] + ", SW:" + tty3[2] + "." + tty3[3];
+                    byte[] stm32Version = new byte[4];
+                    Array.Copy(trameSolo, 43, stm32Version, 0, 4);
+                    TRAME_TEST.STM32_VERSION = "HW:" + stm32Version[0] + "." + stm32Version[1] + ", SW:" + stm32Version[2] + "." + stm32Version[3];
                     if (trameSolo[47] == 0)
                     {
                         TRAME_TEST.MOTOR_STATE = "Absent";
