@@ -913,7 +913,7 @@ public class Bluetooth_Manager : MonoBehaviour
 
 
 
-        bool CrCISOK = false;
+        bool openingChunk = false;
         finish = false;
         // The first chunk of a measurement dump (command byte "40") is accepted only when no dump
         // is being assembled, that is when CounterLoopRead is 0. It opens a new entry in
@@ -933,13 +933,13 @@ public class Bluetooth_Manager : MonoBehaviour
             Dimension = Convert.ToInt32(Value.Substring(4, 4), 16) + 7;
             TrameMesure.Add(Value);
             // Marks this call as the opening chunk, so the block below does not also append it.
-            CrCISOK = true;
+            openingChunk = true;
 
         }
 
         // Every later notification is treated as a continuation of the current dump entry,
         // whatever its prefix.
-        if (CounterLoopRead > 0 && !CrCISOK)
+        if (CounterLoopRead > 0 && !openingChunk)
         {
             Tester.Call("Logger", 5);
 
@@ -965,19 +965,19 @@ public class Bluetooth_Manager : MonoBehaviour
 
                     // Integer division: only whole 33-byte records are read, and leftover bytes
                     // are ignored. Example: a 99-byte payload gives 3 records.
-                    float Modulo =TrameATraiter1.Count/33;
-                    int frame = 0;
+                    float recordCount =TrameATraiter1.Count/33;
+                    int record = 0;
 
-                    for (frame = 0; frame < Modulo; frame++)
+                    for (record = 0; record < recordCount; record++)
                     {
                         List<byte> TrameATraitersa = new List<byte>();
-                        TrameATraitersa.AddRange(TrameATraiter1.GetRange(frame * 33, 33));
+                        TrameATraitersa.AddRange(TrameATraiter1.GetRange(record * 33, 33));
                         ListFrames1.Add(TrameATraitersa.ToArray());
 
                         // A record whose measure number is non-zero, or the first record, is
                         // stored as data. A later record with number 0 marks the end of the race
                         // and triggers the result build.
-                        if ((TrameATraitersa[0] * 256 + TrameATraitersa[1] != 0) || (frame == 0))
+                        if ((TrameATraitersa[0] * 256 + TrameATraitersa[1] != 0) || (record == 0))
                         {
                             // Restarting the 5 s watchdog on every stored record means
                             // ForceReceptionResultat only completes after 5 s with no new records.
@@ -1229,7 +1229,7 @@ public class Bluetooth_Manager : MonoBehaviour
             }
 
         }
-        CrCISOK = false;
+        openingChunk = false;
     }
 
 

@@ -1246,7 +1246,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
 
         //method for receiving the main trame of the engine and reshaping it following the algorithm.
-        bool booleen = false;
+        bool openingChunk = false;
 
         //Setter for sending an immediate start motor card
         finish = false;
@@ -1267,11 +1267,11 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             // expected total byte count, so "0021" is 33 + 7 = 40 bytes.
             Dimension = Convert.ToInt32(Value.Substring(4, 4), 16) + 7;
             TrameMesure.Add(Value);
-            booleen = true;
+            openingChunk = true;
 
         }
 
-        if (CounterLoopRead > 0 && booleen == false)
+        if (CounterLoopRead > 0 && openingChunk == false)
         {
             Tester.Call("Logger", 5);
 
@@ -1299,19 +1299,19 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                     // Each sample is exactly 33 bytes (indices 0..32 in the decoding below).
                     // Integer division drops a partial tail, so 70 payload bytes give 2 samples
                     // and the last 4 bytes are ignored.
-                    float T = (float)(NowTryParse.Count / 33);
-                    int o = 0;
+                    float blockCount = (float)(NowTryParse.Count / 33);
+                    int block = 0;
 
-                    for (o = 0; o < T; o++)
+                    for (block = 0; block < blockCount; block++)
                     {
                         List<byte> localBuffer = new List<byte>();;
-                        localBuffer.AddRange(NowTryParse.GetRange(o * 33, 33));
+                        localBuffer.AddRange(NowTryParse.GetRange(block * 33, 33));
                         ListOneMesure.Add(localBuffer.ToArray());
 
                         // A measure number of 0 in any block after the first marks the end of the
                         // race. Block 0 is always stored, even when its number is 0, and every
                         // block with a non-zero number is stored.
-                        if ((localBuffer[0] * 256 + localBuffer[1]) != 0 || o == 0)
+                        if ((localBuffer[0] * 256 + localBuffer[1]) != 0 || block == 0)
                         {
                             // ForceReceptionResultat restarts on every stored block, so it
                             // processes the race only after 5 s with no new block while
@@ -1645,7 +1645,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
             }
             //allow the loop or not for the dimension value (no auth) could be suppress.
-            booleen = false;
+            openingChunk = false;
         }
     }
     #endregion
