@@ -12,7 +12,7 @@ public class Bluetooth_Manager : MonoBehaviour
     AndroidJavaObject Tester;
     AndroidJavaObject BLeDeviceClass;
     bool state;
-    int i;
+    int testerCount;
 
     public bool scanning = true;
     private List<BLEdevice> ListBle = new List<BLEdevice>();
@@ -221,9 +221,9 @@ public class Bluetooth_Manager : MonoBehaviour
                     {
                         PrecedantPT.RemoveAt(index);
                     }
-                    // Increments the field i, which tryConnect also reads as its "helper already
+                    // Increments testerCount, which tryConnect also reads as its "helper already
                     // created" check.
-                    this.i++;
+                    this.testerCount++;
                 }
             }
 
@@ -467,13 +467,13 @@ public class Bluetooth_Manager : MonoBehaviour
 
 
     /// <summary>
-    /// The Android helper is created and bound to the current activity only while i is 0. Every
+    /// The Android helper is created and bound to the current activity only while testerCount is 0. Every
     /// call then starts a new scan.
     /// </summary>
     public void tryConnect()
     {
         GetDevices = false;
-        if (i == 0)
+        if (testerCount == 0)
         {
            
             Tester = new AndroidJavaObject(
@@ -494,7 +494,7 @@ public class Bluetooth_Manager : MonoBehaviour
                     Debug.Log("failure generating Activity:" + e);
                 }
             }
-            i++;
+            testerCount++;
         }
         
         StartCoroutine(Scanning(Tester));
@@ -1024,7 +1024,7 @@ public class Bluetooth_Manager : MonoBehaviour
                                     {
                                         PrecedantPT.RemoveAt(i2);
                                     }
-                                    this.i++;
+                                    this.testerCount++;
                                 }
                             }
 

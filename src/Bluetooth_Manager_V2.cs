@@ -325,7 +325,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             float AccmulationAccYInter = 0;
             float AccumulationVitesseInter = 0;
             float DistanceInstant = 0f;
-            float swing = 0f;
+            float TimeMax = 0f;
             float EnergyInter = 0;
 
             List<Mesure> ListOfMeasure = new List<Mesure>();
@@ -422,9 +422,9 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
                 }
 
-                if (Measure.INSTANT_TIME >= swing)
+                if (Measure.INSTANT_TIME >= TimeMax)
                 {
-                    swing = (float)Measure.INSTANT_TIME;
+                    TimeMax = (float)Measure.INSTANT_TIME;
 
                 }
 
@@ -567,7 +567,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             GraphConstructor.color = new Color(47.03f / 255f, 213f / 255f, 254f / 255f);
 
 
-            EndingTime = (float)swing;
+            EndingTime = (float)TimeMax;
             float Interval = (float)0.02;
             // Each sample is weighted by 0.02, which matches the periodicity of 20 sent in the
             // config. For example, 50 samples at 12 V and 1 A give 600 × 0.02 = 12.
@@ -1355,7 +1355,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                             float AccmulationAccYInter = 0;
                             float AccumulationVitesseInter = 0;
                             float DistanceInstant = 0f;
-                            float swing = 0f;
+                            float TimeMax = 0f;
                             float EnergyInter = 0;
 
                             List<Mesure> ListOfMeasure = new List<Mesure>();
@@ -1441,9 +1441,9 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
                                 }
 
-                                if (Measure.INSTANT_TIME >= swing)
+                                if (Measure.INSTANT_TIME >= TimeMax)
                                 {
-                                    swing = (float)Measure.INSTANT_TIME;
+                                    TimeMax = (float)Measure.INSTANT_TIME;
 
                                 }
 
@@ -1577,7 +1577,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                             Debug.Log("[CEC] unityBM42 ---- GraphConstructor minHeight : " + GraphConstructor.minHeight);
                             Debug.Log("[CEC] unityBM42 ---- GraphConstructor resolution : " + GraphConstructor.Resoloution);
 
-                            EndingTime = (float)swing;
+                            EndingTime = (float)TimeMax;
                             float Interval = (float)0.02;
                             Econso = (float)EnergyInter * (float)Interval;
                             AccMoyX = (float)AccumulationAccXInter / Stockage_MesureONERace.Count;
