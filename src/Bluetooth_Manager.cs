@@ -2383,16 +2383,16 @@ public class Bluetooth_Manager : MonoBehaviour
                     {
                         if (SortingDictionary.TryGetValue(keys2.Key, out Speed))
                         {
-                            var nextvalue = SortingDictionary[keys2.Key];
+                            var currentvalue = SortingDictionary[keys2.Key];
                             var previousvalue = SortingDictionary[keys2.Key - 1];
                             var followingvalue = SortingDictionary[keys2.Key + 1];
 
                             // Each check uses values already smoothed for lower keys, so the
                             // smoothing of one point affects the test for the next.
-                            if (nextvalue.y >= previousvalue.y*1.5f && nextvalue.y >= followingvalue.y*1.5f)
+                            if (currentvalue.y >= previousvalue.y*1.5f && currentvalue.y >= followingvalue.y*1.5f)
                             {
                                 SortingDictionary[keys2.Key] = new Vector2(SortingDictionary[keys2.Key].x, (followingvalue.y + previousvalue.y) / 2);
-                                Debug.Log("NewValue:" + nextvalue);
+                                Debug.Log("NewValue:" + currentvalue);
                             }
                         }
                     }

@@ -2911,24 +2911,24 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
         var keys = new List<KeyValuePair<int, Vector2>>(SortingDictionary);
 
-        foreach (KeyValuePair<int, Vector2> ma in keys)
+        foreach (KeyValuePair<int, Vector2> entry in keys)
         {
             Vector2 translate = new Vector2();
             // Key 0 and the last key are never changed because they lack a neighbour on one side.
-            if (ma.Key != 0 && SortingDictionary.TryGetValue(ma.Key + 1, out translate) && SortingDictionary.TryGetValue(ma.Key - 1, out translate) && SortingDictionary.TryGetValue(ma.Key, out translate))
+            if (entry.Key != 0 && SortingDictionary.TryGetValue(entry.Key + 1, out translate) && SortingDictionary.TryGetValue(entry.Key - 1, out translate) && SortingDictionary.TryGetValue(entry.Key, out translate))
             {
                 
-                Vector2 YPrecedant = SortingDictionary[ma.Key];
-                Vector2 YValPrec = SortingDictionary[ma.Key - 1];
-                Vector2 YSuivant = SortingDictionary[ma.Key + 1];
+                Vector2 YActuel = SortingDictionary[entry.Key];
+                Vector2 YValPrec = SortingDictionary[entry.Key - 1];
+                Vector2 YSuivant = SortingDictionary[entry.Key + 1];
                 // A point counts as an isolated peak when it is at least 1.5 times both
                 // neighbours. It is replaced by their mean, so 2, 5, 2 becomes 2, 2, 2. Changes
                 // are written back during the pass, so a later point is compared with the already
                 // smoothed value.
-                if (YPrecedant.y >= YValPrec.y * 1.5f && YPrecedant.y >= YSuivant.y * 1.5f)
+                if (YActuel.y >= YValPrec.y * 1.5f && YActuel.y >= YSuivant.y * 1.5f)
                 {
-                    SortingDictionary[ma.Key] = new Vector2(SortingDictionary[ma.Key].x, (YSuivant.y + YValPrec.y) / 2);
-                    Debug.Log("NewValue:" + YPrecedant.ToString());
+                    SortingDictionary[entry.Key] = new Vector2(SortingDictionary[entry.Key].x, (YSuivant.y + YValPrec.y) / 2);
+                    Debug.Log("NewValue:" + YActuel.ToString());
                 }
             }
 
