@@ -414,8 +414,7 @@ public class Bluetooth_Manager : MonoBehaviour
 
 
             Tester.Call("Logger", 1000);
-            IEnumerator writealow = WriteOnDeviceTRAMEMESURE2();
-            StartCoroutine(writealow);
+            StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
 
             // finish was set to true just above, so the counter is left as it is here.
@@ -658,8 +657,7 @@ public class Bluetooth_Manager : MonoBehaviour
             // only on that path, 0.2 s later.
             if (Trame_ENVOIE.VerifCRC(TrameATraiter1.ToArray()))
             {
-                IEnumerator writestopmeasure = WriteOnDeviceTRAMEMESURE2();
-                StartCoroutine(writestopmeasure);
+                StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
                 // Strips the 5 header bytes and the 3 trailing bytes, so index 0 is the first
                 // payload byte.
@@ -726,8 +724,7 @@ public class Bluetooth_Manager : MonoBehaviour
             TrameATraiter1.AddRange(Tableaurecu1);
             if (Trame_ENVOIE.VerifCRC(TrameATraiter1.ToArray()))
             {
-                IEnumerator writestopmeasure = WriteOnDeviceTRAMEMESURE2();
-                StartCoroutine(writestopmeasure);
+                StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
                 TrameATraiter1.RemoveRange(0, 5);
                 TrameATraiter1.RemoveRange(TrameATraiter1.Count - 3, 3);
@@ -832,8 +829,7 @@ public class Bluetooth_Manager : MonoBehaviour
             {
                 // A CRC mismatch on the self-test reply is answered with 0xF1, 0.5 s later, so the
                 // device can resend.
-                IEnumerator writestopmeasure = WriteOnDeviceTRAMEMESURENOK2();
-                StartCoroutine(writestopmeasure);
+                StartCoroutine(WriteOnDeviceTRAMEMESURENOK2());
             }
 
         }
@@ -859,8 +855,7 @@ public class Bluetooth_Manager : MonoBehaviour
             TrameATraiter1.AddRange(Tableaurecu1);
             if (Trame_ENVOIE.VerifCRC(TrameATraiter1.ToArray()))
             {
-                IEnumerator writestopmeasure = WriteOnDeviceTRAMEMESURE2();
-                StartCoroutine(writestopmeasure);
+                StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
                 TrameATraiter1.RemoveRange(0, 5);
                 TrameATraiter1.RemoveRange(TrameATraiter1.Count - 3, 3);
@@ -1201,8 +1196,7 @@ public class Bluetooth_Manager : MonoBehaviour
                     Tester.Call("Logger", 1);
                     // Each fully parsed dump entry is acknowledged with 0xF0. CounterLoopRead
                     // returns to 0, so the next "40" chunk opens a new entry.
-                    IEnumerator writestopmeasure = WriteOnDeviceTRAMEMESURE2();
-                    StartCoroutine(writestopmeasure);
+                    StartCoroutine(WriteOnDeviceTRAMEMESURE2());
                     // The entry index advances only while the race is not finished. After the end
                     // marker it stays at 0 for the next race.
                     if (!finish)
@@ -1222,8 +1216,7 @@ public class Bluetooth_Manager : MonoBehaviour
                     TrameMesure.RemoveAt(CounterOfreceivedTrame);
                     CounterLoopRead = 0;
 
-                    IEnumerator writestopmeasure = WriteOnDeviceTRAMEMESURENOK2();
-                    StartCoroutine(writestopmeasure);
+                    StartCoroutine(WriteOnDeviceTRAMEMESURENOK2());
                 }
 
             }

@@ -607,8 +607,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             Tester.Call("Logger", 1000);
 
             // The end of the race is acknowledged to the motor card with F0.
-            IEnumerator Count2 = WriteOnDeviceTRAMEMESURE2();
-            StartCoroutine(Count2);
+            StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
             Debug.Log("BM SetRead ABCX Fin de la partietraitementrésultats");
 
@@ -908,15 +907,12 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
     // sending byte receive from motor card 
     void SendBytes(byte[] value)
     {
-        byte[] test = value;
-
-
         Debug.Log("unity sendbytes::" + value);
 
 
-        BluetoothLEHardwareInterface.WriteCharacteristic(_deviceAddress, ServiceUUID, LedUUID, test, test.Length, true, (characteristicUUID) =>
+        BluetoothLEHardwareInterface.WriteCharacteristic(_deviceAddress, ServiceUUID, LedUUID, value, value.Length, true, (characteristicUUID) =>
         {
-            BluetoothLEHardwareInterface.Log("unity message::" + test);
+            BluetoothLEHardwareInterface.Log("unity message::" + value);
             BluetoothLEHardwareInterface.Log("Write Succeeded");
         });
     }
@@ -958,8 +954,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
             if (Trame_ENVOIE.VerifCRC(NowTryParse.ToArray()))
             {
-                IEnumerator Count2 = WriteOnDeviceTRAMEMESURE2();
-                StartCoroutine(Count2);
+                StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
                 //deleting the first  5 headers of the trame (a3xxyyPP)
                 NowTryParse.RemoveRange(0, 5);
@@ -1031,8 +1026,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
             if (Trame_ENVOIE.VerifCRC(NowTryParse.ToArray()))
             {
-                IEnumerator Count2 = WriteOnDeviceTRAMEMESURE2();
-                StartCoroutine(Count2);
+                StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
                 //deleting the first  5 headers of the trame (a3xxyyPP)
                 NowTryParse.RemoveRange(0, 5);
@@ -1150,8 +1144,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             }
             else
             {
-                IEnumerator Count2 = WriteOnDeviceTRAMEMESURENOK2();
-                StartCoroutine(Count2);
+                StartCoroutine(WriteOnDeviceTRAMEMESURENOK2());
             }
 
 
@@ -1184,8 +1177,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             {
 
                 //Starting the auth communication for asking  us a new measurement
-                IEnumerator Count2 = WriteOnDeviceTRAMEMESURE2();
-                StartCoroutine(Count2);
+                StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
                 //deleting the first  5 headers of the trame (a3xxyyPP)
                 NowTryParse.RemoveRange(0, 5);
@@ -1610,15 +1602,13 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                             TrameMesureSent = false;
                             Tester.Call("Logger", 1000);
 
-                            IEnumerator Count3 = WriteOnDeviceTRAMEMESURE2();
-                            StartCoroutine(Count3);
+                            StartCoroutine(WriteOnDeviceTRAMEMESURE2());
                         }
                     }
                     Tester.Call("Logger", 1);
 
                     //Starting the auth communication for asking  us a new measurement
-                    IEnumerator Count2 = WriteOnDeviceTRAMEMESURE2();
-                    StartCoroutine(Count2);
+                    StartCoroutine(WriteOnDeviceTRAMEMESURE2());
 
                     // The frame index advances only while the race is not finished. Finishing
                     // resets it to 0 and replaces TrameMesure with a new list.
@@ -1639,8 +1629,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                     TrameMesure.RemoveAt(CounterOfreceivedTrame);
                     CounterLoopRead = 0;
 
-                    IEnumerator Count10 = WriteOnDeviceTRAMEMESURENOK2();
-                    StartCoroutine(Count10);
+                    StartCoroutine(WriteOnDeviceTRAMEMESURENOK2());
                 }
 
             }
@@ -2077,7 +2066,6 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
         {
             Debug.Log("[CEC] unityBM6 : Trying to WriteOnDeviceTRAMECONFIGAUTO / valeur appState : " + AppState.Instance.AppCorrectlyInitialized);
 
-            IEnumerator ResetButton;
             try
             {
             int copyhour = DateTime.Now.Hour;
@@ -2477,8 +2465,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             Debug.Log("[CEC] unityBM6 : Finishing WriteOnDeviceTRAMECONFIGAUTO...");
 
             // The toggle is turned back on after 3 s whether or not the send succeeded.
-            ResetButton = ResetStateButtonSend(value);
-            StartCoroutine(ResetButton);
+            StartCoroutine(ResetStateButtonSend(value));
 
             // The acknowledgement wait starts after every attempt. An "f0" reply in setRead sets
             // CartoReceivedByEngine.
