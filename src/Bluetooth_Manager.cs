@@ -277,11 +277,11 @@ public class Bluetooth_Manager : MonoBehaviour
 
                 if (TrameMesuree.DISTANCE >= DistanceMax)
                 {
-                    DistanceMax = (float)TrameMesuree.DISTANCE;
+                    DistanceMax = TrameMesuree.DISTANCE;
                 }
                 if (TrameMesuree.INSTANT_TIME >= TimeMax)
                 {
-                    TimeMax = (float)TrameMesuree.INSTANT_TIME;
+                    TimeMax = TrameMesuree.INSTANT_TIME;
                 }
 
                 // Normalised plot point. Time in ms is divided by MaxDuration, and speed times 100
@@ -388,11 +388,11 @@ public class Bluetooth_Manager : MonoBehaviour
 
             EndingTime = TimeMax;
             float DeltaTime = 0.02f;
-            Econso = (float)Power * DeltaTime;
+            Econso = Power * DeltaTime;
             // When no records are stored these averages divide 0 by 0 and come out as NaN.
-            AccMoyX = (float)Axe_X / Stockage_MesureONERace.Count;
-            AccMoyY = (float)Axe_Y / Stockage_MesureONERace.Count;
-            Vmoy = (float)Speed / Stockage_MesureONERace.Count;
+            AccMoyX = Axe_X / Stockage_MesureONERace.Count;
+            AccMoyY = Axe_Y / Stockage_MesureONERace.Count;
+            Vmoy = Speed / Stockage_MesureONERace.Count;
 
             WrittingResult.ValueSet(EndingTime, Vmoy, AccMoyX, AccMoyY, DistanceMax, Econso);
 
@@ -1059,11 +1059,11 @@ public class Bluetooth_Manager : MonoBehaviour
 
                                 if (TrameMesuree.DISTANCE >= DistanceMax)
                                 {
-                                    DistanceMax = (float)TrameMesuree.DISTANCE;
+                                    DistanceMax = TrameMesuree.DISTANCE;
                                 }
                                 if (TrameMesuree.INSTANT_TIME >= TimeMax)
                                 {
-                                    TimeMax = (float)TrameMesuree.INSTANT_TIME;
+                                    TimeMax = TrameMesuree.INSTANT_TIME;
                                 }
 
                                 Pointposition.Add(new Vector2((TrameMesuree.INSTANT_TIME * 1000f) / TakeConfiguration.MaxDuration, (TrameMesuree.VITESSE * 100f) / TakeConfiguration.MaxSpeed));
@@ -1167,10 +1167,10 @@ public class Bluetooth_Manager : MonoBehaviour
 
                             EndingTime = TimeMax;
                             float DeltaTime = 0.02f;
-                            Econso = (float)Power * DeltaTime;
-                            AccMoyX = (float)Axe_X / Stockage_MesureONERace.Count;
-                            AccMoyY = (float)Axe_Y / Stockage_MesureONERace.Count;
-                            Vmoy = (float)Speed / Stockage_MesureONERace.Count;
+                            Econso = Power * DeltaTime;
+                            AccMoyX = Axe_X / Stockage_MesureONERace.Count;
+                            AccMoyY = Axe_Y / Stockage_MesureONERace.Count;
+                            Vmoy = Speed / Stockage_MesureONERace.Count;
 
                             WrittingResult.ValueSet(EndingTime, Vmoy, AccMoyX, AccMoyY, DistanceMax, Econso);
 
@@ -2181,7 +2181,7 @@ public class Bluetooth_Manager : MonoBehaviour
 
     public void WriteOnDevice(byte[] PARAM, byte CMD)
     {
-        byte[] test = Trame_ENVOIE.EnvoiTrame((byte)CMD, PARAM);
+        byte[] test = Trame_ENVOIE.EnvoiTrame(CMD, PARAM);
         Tester.Call<byte>("writeUnityByte", test);
     }
 

@@ -385,7 +385,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                 // order on the two copied bytes.
                 Measure.MEASURE_NUMBER = trameSolo[0] * 256 + trameSolo[1];
                 // Time is in milliseconds. Bytes 0x03 0xE8 give 1000, which is 1.0 s.
-                Measure.INSTANT_TIME = (float)((trameSolo[2] * 256 + trameSolo[3]) / 1000.0f);
+                Measure.INSTANT_TIME = (trameSolo[2] * 256 + trameSolo[3]) / 1000.0f;
                 // The accelerometer scale 0.000061035156 is 1/16384 per count, so 16384 counts is
                 // 1.0.
                 Measure.ACCELEROMETER_Xaxis = BitConverter.ToInt16(AccelerometerValueXBytes, 0) * 0.000061035156f;
@@ -398,13 +398,13 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                 Measure.MAGNETOMETER_Yaxis = BitConverter.ToInt16(MagnometerValueYBytes, 0) * 0.00014f;
                 Measure.MOTOR_ROTATION = trameSolo[20] * 256 + trameSolo[21];
                 // Speed and distance are in hundredths. Bytes 0x01 0x2C give 300, which is 3.00.
-                Measure.VITESSE = (float)((trameSolo[22] * 256 + trameSolo[23]) / 100.0f);
-                Measure.DISTANCE = (float)((trameSolo[24] * 256 + trameSolo[25]) / 100.00f);
+                Measure.VITESSE = (trameSolo[22] * 256 + trameSolo[23]) / 100.0f;
+                Measure.DISTANCE = (trameSolo[24] * 256 + trameSolo[25]) / 100.00f;
                 Measure.RGB = trameSolo[26];
-                Measure.TENSION = (float)((trameSolo[27] * 256 + trameSolo[28]) / 1000.0f);
-                Measure.COURANT = (float)((trameSolo[29] * 256 + trameSolo[30]) / 1000.0f);
+                Measure.TENSION = (trameSolo[27] * 256 + trameSolo[28]) / 1000.0f;
+                Measure.COURANT = (trameSolo[29] * 256 + trameSolo[30]) / 1000.0f;
                 // Temperature is in tenths. 235 gives 23.5.
-                Measure.TEMPERATURE = (float)((trameSolo[31] * 256 + trameSolo[32]) * 0.1f);
+                Measure.TEMPERATURE = (trameSolo[31] * 256 + trameSolo[32]) * 0.1f;
 
                 ListOfMeasure.Add(Measure);
 
@@ -418,13 +418,13 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                 // reads lower does not reduce them.
                 if (Measure.DISTANCE >= DistanceInstant)
                 {
-                    DistanceInstant = (float)Measure.DISTANCE;
+                    DistanceInstant = Measure.DISTANCE;
 
                 }
 
                 if (Measure.INSTANT_TIME >= TimeMax)
                 {
-                    TimeMax = (float)Measure.INSTANT_TIME;
+                    TimeMax = Measure.INSTANT_TIME;
 
                 }
 
@@ -567,16 +567,16 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
             GraphConstructor.color = new Color(47.03f / 255f, 213f / 255f, 254f / 255f);
 
 
-            EndingTime = (float)TimeMax;
+            EndingTime = TimeMax;
             float Interval = (float)0.02;
             // Each sample is weighted by 0.02, which matches the periodicity of 20 sent in the
             // config. For example, 50 samples at 12 V and 1 A give 600 × 0.02 = 12.
-            Econso = (float)EnergyInter * (float)Interval;
+            Econso = EnergyInter * Interval;
             // These are float divisions, so an empty Stockage_MesureONERace yields NaN averages
             // rather than an exception.
-            AccMoyX = (float)AccumulationAccXInter / Stockage_MesureONERace.Count;
-            AccMoyY = (float)AccmulationAccYInter / Stockage_MesureONERace.Count;
-            Vmoy = (float)AccumulationVitesseInter / Stockage_MesureONERace.Count;
+            AccMoyX = AccumulationAccXInter / Stockage_MesureONERace.Count;
+            AccMoyY = AccmulationAccYInter / Stockage_MesureONERace.Count;
+            Vmoy = AccumulationVitesseInter / Stockage_MesureONERace.Count;
 
             WrittingResult.ValueSet(EndingTime, Vmoy, AccMoyX, AccMoyY, DistanceInstant, Econso);
 
@@ -1044,7 +1044,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                     // Test voltage uses byte 1 as the high byte and byte 2 as the low byte, in
                     // thousandths, rounded to 2 decimals. Bytes 1 = 0x2E and 2 = 0xE0 give 12000,
                     // so 12.00.
-                    TRAME_TEST.TENSION = (float)Math.Round((float)((trameSolo[2] + 256 * trameSolo[1]) / 1000.0f), 2); ;
+                    TRAME_TEST.TENSION = (float)Math.Round((trameSolo[2] + 256 * trameSolo[1]) / 1000.0f, 2);
                     byte[] wifiMac = new byte[6];
                     Array.Copy(trameSolo, 3, wifiMac, 0, 6);
 
@@ -1088,8 +1088,8 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                     TRAME_TEST.HW_SW_VERSIONATTINY = "HW:" + attinyVersion[0] + "." + attinyVersion[1] + ", SW:" + attinyVersion[2] + "." + attinyVersion[3];
                     // Temperature is in tenths and current in thousandths. 250 gives 25.0 and 1500
                     // gives 1.500.
-                    TRAME_TEST.TEMPERATURE_SENSOR = (float)((trameSolo[39] * 256 + trameSolo[40]) * 0.1f);
-                    TRAME_TEST.ACTUAL_CURRENT = (float)((trameSolo[41] * 256 + trameSolo[42]) * 0.001f);
+                    TRAME_TEST.TEMPERATURE_SENSOR = (trameSolo[39] * 256 + trameSolo[40]) * 0.1f;
+                    TRAME_TEST.ACTUAL_CURRENT = (trameSolo[41] * 256 + trameSolo[42]) * 0.001f;
                     byte[] stm32Version = new byte[4];
                     Array.Copy(trameSolo, 43, stm32Version, 0, 4);
                     TRAME_TEST.STM32_VERSION = "HW:" + stm32Version[0] + "." + stm32Version[1] + ", SW:" + stm32Version[2] + "." + stm32Version[3];
@@ -1402,7 +1402,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                                 Mesure Measure = new Mesure();
 
                                 Measure.MEASURE_NUMBER = trameSolo[0] * 256 + trameSolo[1];
-                                Measure.INSTANT_TIME = (float)((trameSolo[2] * 256 + trameSolo[3]) / 1000.0f);
+                                Measure.INSTANT_TIME = (trameSolo[2] * 256 + trameSolo[3]) / 1000.0f;
                                 Measure.ACCELEROMETER_Xaxis = BitConverter.ToInt16(AccelerometerValueXBytes, 0) * 0.000061035156f;
                                 Measure.ACCELEROMETER_Yaxis = BitConverter.ToInt16(AccelerometerValueYBytes, 0) * 0.000061035156f;
                                 Measure.ACCELEROMETER_Zaxis = BitConverter.ToInt16(AccelerometerValueZBytes, 0) * 0.000061035156f;
@@ -1412,12 +1412,12 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                                 Measure.MAGNETOMETER_Xaxis = BitConverter.ToInt16(MagnometerValueXBytes, 0) * 0.00014f;
                                 Measure.MAGNETOMETER_Yaxis = BitConverter.ToInt16(MagnometerValueYBytes, 0) * 0.00014f;
                                 Measure.MOTOR_ROTATION = trameSolo[20] * 256 + trameSolo[21];
-                                Measure.VITESSE = (float)((trameSolo[22] * 256 + trameSolo[23]) / 100.0f);
-                                Measure.DISTANCE = (float)((trameSolo[24] * 256 + trameSolo[25]) / 100.00f);
+                                Measure.VITESSE = (trameSolo[22] * 256 + trameSolo[23]) / 100.0f;
+                                Measure.DISTANCE = (trameSolo[24] * 256 + trameSolo[25]) / 100.00f;
                                 Measure.RGB = trameSolo[26];
-                                Measure.TENSION = (float)((trameSolo[27] * 256 + trameSolo[28]) / 1000.0f);
-                                Measure.COURANT = (float)((trameSolo[29] * 256 + trameSolo[30]) / 1000.0f);
-                                Measure.TEMPERATURE = (float)((trameSolo[31] * 256 + trameSolo[32]) * 0.1f);
+                                Measure.TENSION = (trameSolo[27] * 256 + trameSolo[28]) / 1000.0f;
+                                Measure.COURANT = (trameSolo[29] * 256 + trameSolo[30]) / 1000.0f;
+                                Measure.TEMPERATURE = (trameSolo[31] * 256 + trameSolo[32]) * 0.1f;
 
                                 ListOfMeasure.Add(Measure);
 
@@ -1429,13 +1429,13 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
 
                                 if (Measure.DISTANCE >= DistanceInstant)
                                 {
-                                    DistanceInstant = (float)Measure.DISTANCE;
+                                    DistanceInstant = Measure.DISTANCE;
 
                                 }
 
                                 if (Measure.INSTANT_TIME >= TimeMax)
                                 {
-                                    TimeMax = (float)Measure.INSTANT_TIME;
+                                    TimeMax = Measure.INSTANT_TIME;
 
                                 }
 
@@ -1569,12 +1569,12 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
                             Debug.Log("[CEC] unityBM42 ---- GraphConstructor minHeight : " + GraphConstructor.minHeight);
                             Debug.Log("[CEC] unityBM42 ---- GraphConstructor resolution : " + GraphConstructor.Resoloution);
 
-                            EndingTime = (float)TimeMax;
+                            EndingTime = TimeMax;
                             float Interval = (float)0.02;
-                            Econso = (float)EnergyInter * (float)Interval;
-                            AccMoyX = (float)AccumulationAccXInter / Stockage_MesureONERace.Count;
-                            AccMoyY = (float)AccmulationAccYInter / Stockage_MesureONERace.Count;
-                            Vmoy = (float)AccumulationVitesseInter / Stockage_MesureONERace.Count;
+                            Econso = EnergyInter * Interval;
+                            AccMoyX = AccumulationAccXInter / Stockage_MesureONERace.Count;
+                            AccMoyY = AccmulationAccYInter / Stockage_MesureONERace.Count;
+                            Vmoy = AccumulationVitesseInter / Stockage_MesureONERace.Count;
 
                             WrittingResult.ValueSet(EndingTime, Vmoy, AccMoyX, AccMoyY, DistanceInstant, Econso);
 
