@@ -657,7 +657,7 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        var local = Input.location.isEnabledByUser;
+        _ = Input.location.isEnabledByUser;
 
     }
 
@@ -787,9 +787,9 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
         {
             Debug.Log("go1 : Unity : Value recherche Liste Mac : <" + Value + ">");
             Debug.Log("go1 : Unity : Liste Mac : ");
-            foreach (var a in listMACAdresses)
+            foreach (var address in listMACAdresses)
             {
-                Debug.Log("---- <" + a + ">");
+                Debug.Log("---- <" + address + ">");
             }
             // The device is chosen by its index in the scanned MAC list, matched on a substring of
             // Value. No match gives an index of -1.
@@ -2574,17 +2574,17 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
     public void WriteOnDeviceTRAMESTARTIMMEDIAT()
     {
         Vmoy = 0;
-        int Count1 = Container.transform.childCount;
+        int childCount = Container.transform.childCount;
         Tester.Call("NotifSend");
 
-        if (Count1 > 0)
+        if (childCount > 0)
         {
             // Children are destroyed from the last index down, so the remaining indices stay valid
             // during removal.
-            for (int child = Count1 - 1; child >= 0; child--)
+            for (int child = childCount - 1; child >= 0; child--)
             {
                 UnityEngine.Object.DestroyImmediate(Container.transform.GetChild(child).gameObject);
-                Childcounter = Count1;
+                Childcounter = childCount;
             }
         }
 
@@ -2677,9 +2677,9 @@ public class Bluetooth_Manager_V2 : MonoBehaviour
         Debug.Log("[UNITY] BM : StoreMACAdress( " + MacAdressAndroid + " ) Called");
 
         listMACAdresses.Add(MacAdressAndroid);
-        foreach (var a in listMACAdresses)
+        foreach (var address in listMACAdresses)
         {
-            Debug.Log("scan1-------<" + a + ">");
+            Debug.Log("scan1-------<" + address + ">");
         }
     }
 
