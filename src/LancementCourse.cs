@@ -708,8 +708,7 @@ public class LancementCourse : MonoBehaviour
         ResultPanel.SetActive(true);
         // StopCourse resets the buttons and flags after the result panels are already shown.
         StopCourse();
-        IEnumerator enumerator = SentAskingMesure();
-        StartCoroutine(enumerator);
+        StartCoroutine(SentAskingMesure());
 
     }
 

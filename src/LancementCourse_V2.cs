@@ -796,8 +796,7 @@ public class LancementCourse_V2 : MonoBehaviour
         }
 
         uiDirectory.ButtonResultSenderOnResultPanel.SetActive(true);
-        IEnumerator askingmesure = SentAskingMesure();
-        StartCoroutine(askingmesure);
+        StartCoroutine(SentAskingMesure());
     }
 
     /// <summary>
@@ -814,8 +813,7 @@ public class LancementCourse_V2 : MonoBehaviour
         }
         else
         {
-            IEnumerator askingmesure = SentAskingMesure();
-            StartCoroutine(askingmesure);
+            StartCoroutine(SentAskingMesure());
             uiDirectory.ButtonResultSenderOnLoadingPanel.SetActive(false);
         }
     }
