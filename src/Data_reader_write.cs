@@ -21,19 +21,17 @@ public class Data_reader_write {
         var serializer = new XmlSerializer(typeof(Data_reader_write));
         if (!existornot(path))
         {
-            string path_ = path;
             // StreamWriter with UTF-8 writes a byte-order mark at the start of the file.
             Encoding textEncoding = Encoding.GetEncoding("UTF-8");
-            using (StreamWriter stream = new StreamWriter(path_, false, textEncoding)) //create you
+            using (StreamWriter stream = new StreamWriter(path, false, textEncoding)) //create you
             {
                 serializer.Serialize(stream, this);
             }
         }
         else
         {
-            string path_ = path;
             Encoding textEncoding = Encoding.GetEncoding("UTF-8");
-            using (StreamWriter stream = new StreamWriter(path_, false, textEncoding)) //save you
+            using (StreamWriter stream = new StreamWriter(path, false, textEncoding)) //save you
             {
                 serializer.Serialize(stream, this);
             }
@@ -49,9 +47,8 @@ public class Data_reader_write {
     {
 
         var serializer = new XmlSerializer(typeof(Data_reader_write));
-        string path_ = path;
         Encoding textEncoding = Encoding.GetEncoding("UTF-8");
-        using (StreamReader stream = new StreamReader(path_, textEncoding, false)) // create & read you
+        using (StreamReader stream = new StreamReader(path, textEncoding, false)) // create & read you
         using (XmlReader xmlReader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
         {
             return serializer.Deserialize(xmlReader) as Data_reader_write;
