@@ -53,8 +53,7 @@ public class ManagerCourse_V2 : MonoBehaviour {
         try{
             uiDirectory.PanelCartoDisplay.SetActive(true);
             CartomoteurV2_V2 cartotemp = uiDirectory.PanelCartoDisplay.GetComponentInChildren<CartomoteurV2_V2>();
-            CartoMoteur cartomoteur_incep_defval = CartoMoteur.GetDefaultCartomoteur();
-            AppState.Instance.CurrentCarto = cartomoteur_incep_defval;
+            AppState.Instance.CurrentCarto = CartoMoteur.GetDefaultCartomoteur();
 
             cartotemp.SetCartoFromAppStateCurrentCarto();
             // Set only after the default carto is in AppState; EndButtonFuction refreshes
@@ -353,8 +352,7 @@ public class ManagerCourse_V2 : MonoBehaviour {
             UnityEngine.Debug.Log("MC EndButtonFunction OkAllDefine champ info length : " + uiDirectory.TextRaceInfoTrainingRaceLength.text);
 
             // The race mode is always stored as "Standard", whatever the race mode dropdown shows.
-            RaceInfo raceinfo_new = new RaceInfo(NomCourse, "Standard",uiDirectory.DropdownRaceConfigStartMode.captionText.text, LongueurCourse, TempsMaxCourse);
-            AppState.Instance.CurrentRaceInfo = raceinfo_new;
+            AppState.Instance.CurrentRaceInfo = new RaceInfo(NomCourse, "Standard",uiDirectory.DropdownRaceConfigStartMode.captionText.text, LongueurCourse, TempsMaxCourse);
             // Only training settings are saved for the next session.
             if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT){
                 InitFileManager.Instance.SaveDataForNextSession();
