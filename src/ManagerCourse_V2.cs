@@ -415,15 +415,15 @@ public class ManagerCourse_V2 : MonoBehaviour {
         NomCourse = uiDirectory.TextRaceInfoTrainingName.text;
         uiDirectory.InputRaceConfigName.text = uiDirectory.TextRaceInfoTrainingName.text;
 
-        int index = uiDirectory.DropdownRaceConfigRaceMode.options.FindIndex(i => i.text.Equals(uiDirectory.TextRaceInfoTrainingRaceMode.text));
-        uiDirectory.DropdownRaceConfigRaceMode.value = index;
+        int raceModeIndex = uiDirectory.DropdownRaceConfigRaceMode.options.FindIndex(i => i.text.Equals(uiDirectory.TextRaceInfoTrainingRaceMode.text));
+        uiDirectory.DropdownRaceConfigRaceMode.value = raceModeIndex;
 
-        int index2 = uiDirectory.DropdownRaceConfigStartMode.options.FindIndex(i => i.text.Equals(uiDirectory.TextRaceInfoTrainingStartMode.text));
-        uiDirectory.DropdownRaceConfigStartMode.value = index2;
+        int startModeIndex = uiDirectory.DropdownRaceConfigStartMode.options.FindIndex(i => i.text.Equals(uiDirectory.TextRaceInfoTrainingStartMode.text));
+        uiDirectory.DropdownRaceConfigStartMode.value = startModeIndex;
 
-        int index3 = uiDirectory.DropdownRaceConfigStopMode.options.FindIndex(i => i.text.Equals(SaveModeArret));
-        uiDirectory.DropdownRaceConfigStopMode.value = index3;
-        uiDirectory.DropdownRaceConfigStopMode.value = index3;
+        int stopModeIndex = uiDirectory.DropdownRaceConfigStopMode.options.FindIndex(i => i.text.Equals(SaveModeArret));
+        uiDirectory.DropdownRaceConfigStopMode.value = stopModeIndex;
+        uiDirectory.DropdownRaceConfigStopMode.value = stopModeIndex;
 
         LongueurCourse = float.Parse(uiDirectory.TextRaceInfoTrainingRaceLength.text.Remove(uiDirectory.TextRaceInfoTrainingRaceLength.text.Length - 2, 2));
         uiDirectory.InputRaceConfigRaceLength.text = LongueurCourse.ToString();
