@@ -115,13 +115,11 @@ public class ResultManager : MonoBehaviour
         AccelerationX.text = "0 m/s²";
         AccelerationY.text = "0 m/s²";
         Energy.text = "0 J";
-        Vector2[] array;
         List<Vector2> lis = new List<Vector2>();
         Vector2 Vector00 = new Vector2(0f,0f);
         lis.Add(Vector00);
         lis.Add(Vector00);
-        array = lis.ToArray();
-        MyBLeManager.GraphconnectConstruct.Points =array;
+        MyBLeManager.GraphconnectConstruct.Points =lis.ToArray();
         MyBLeManager.GraphConstructor.m_points = lis.ToArray();
     }
     /// <summary>
