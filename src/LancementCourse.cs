@@ -87,7 +87,7 @@ public class LancementCourse : MonoBehaviour
     public int NombreFauxDepart;
 
     public Text RetourReactionText;
-    private IEnumerator Enum;
+    private IEnumerator StartingSignalCorout;
 
     public void SetModeDeLancement(bool Mode)
     {
@@ -250,13 +250,13 @@ public class LancementCourse : MonoBehaviour
             {
                 // Training go delay is random between 0.1 and 0.5 s; competition uses the server
                 // value in milliseconds.
-                Enum = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
+                StartingSignalCorout = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
             }
             else
             {
-                Enum = StartingSignal((float)MyQRcodeManager.MyCourse.temps_rand / 1000);
+                StartingSignalCorout = StartingSignal((float)MyQRcodeManager.MyCourse.temps_rand / 1000);
             }
-            StartCoroutine(Enum);
+            StartCoroutine(StartingSignalCorout);
             CompteurFeu += 1;
         }
         else if (OKcorout2)
@@ -566,8 +566,8 @@ public class LancementCourse : MonoBehaviour
         }
         try
         {
-            // Enum may be null if no light sequence ran; the failure is ignored.
-            StopCoroutine(Enum);
+            // StartingSignalCorout may be null if no light sequence ran; the failure is ignored.
+            StopCoroutine(StartingSignalCorout);
         }
         catch
         {
@@ -642,10 +642,10 @@ public class LancementCourse : MonoBehaviour
         }
         try
         {
-            if (Enum != null)
+            if (StartingSignalCorout != null)
             {
                 // A go delay still pending is stopped, so it cannot fire afterwards.
-                StopCoroutine(Enum);
+                StopCoroutine(StartingSignalCorout);
             }
         }
         catch

@@ -196,7 +196,7 @@ public class LancementCourse_V2 : MonoBehaviour
         CancelInvoke("Compteur");
 
     }
-    private IEnumerator Enum;
+    private IEnumerator StartingSignalCorout;
 
     void Compteur()
     {
@@ -218,16 +218,16 @@ public class LancementCourse_V2 : MonoBehaviour
 
             if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT)
             {
-                Enum = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
+                StartingSignalCorout = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
             }
             else
             {
                 // temps_rand is read in milliseconds, so 1500 gives a 1.5 s delay before the start
                 // signal.
-                Enum = StartingSignal(MyQRcodeManager.MyCourse.temps_rand / 1000f);
+                StartingSignalCorout = StartingSignal(MyQRcodeManager.MyCourse.temps_rand / 1000f);
             }
 
-            StartCoroutine(Enum);
+            StartCoroutine(StartingSignalCorout);
             CompteurFeu++;
         }
 
@@ -604,7 +604,7 @@ public class LancementCourse_V2 : MonoBehaviour
         }
         try
         {
-            StopCoroutine(Enum);
+            StopCoroutine(StartingSignalCorout);
         }
         catch
         {
@@ -684,12 +684,12 @@ public class LancementCourse_V2 : MonoBehaviour
         }
 
         // Reset on a compiler-generated iterator throws NotSupportedException; the empty catch
-        // swallows it, so this step leaves Enum unchanged.
+        // swallows it, so this step leaves StartingSignalCorout unchanged.
         try
         {
-            if (Enum != null)
+            if (StartingSignalCorout != null)
             {
-                Enum.Reset();
+                StartingSignalCorout.Reset();
             }
 
 
