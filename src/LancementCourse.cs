@@ -81,7 +81,7 @@ public class LancementCourse : MonoBehaviour
     private bool FauxDepartCompet = false;
 
     private IEnumerator Mycorout;
-    private int K;
+    private int PlaytestCount;
     public float StartOktime;
     public float ReactionTime;
     public int NombreFauxDepart;
@@ -161,8 +161,8 @@ public class LancementCourse : MonoBehaviour
     /// </summary>
     private void ResetCoroutine()
     {
-        // K counts prepared runs; the first call has no earlier coroutine to stop.
-        if (K != 0)
+        // PlaytestCount counts prepared runs; the first call has no earlier coroutine to stop.
+        if (PlaytestCount != 0)
         {
             StopCoroutine(Mycorout);
         }
@@ -178,7 +178,7 @@ public class LancementCourse : MonoBehaviour
             Mycorout = Playtest(MyQRcodeManager.MyCourse.TempsMax);
         }
 
-        K++;
+        PlaytestCount++;
     }
 
     void Start()
@@ -653,7 +653,7 @@ public class LancementCourse : MonoBehaviour
 
         }
         // The timed run of a race under way is stopped too, so its end buttons do not show later.
-        if (K != 0)
+        if (PlaytestCount != 0)
         {
             StopCoroutine(Mycorout);
         }

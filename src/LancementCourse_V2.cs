@@ -118,16 +118,16 @@ public class LancementCourse_V2 : MonoBehaviour
     }
 
     private IEnumerator Mycorout;
-    private int K;
+    private int PlaytestCount;
 
     /// <summary>
     /// Builds a new Playtest enumerator each time; a coroutine enumerator cannot run again once it
-    /// has finished. K records whether one has been built before, so StopCoroutine is skipped on
-    /// the first call, when Mycorout is still null.
+    /// has finished. PlaytestCount records whether one has been built before, so StopCoroutine is
+    /// skipped on the first call, when Mycorout is still null.
     /// </summary>
     private void ResetCoroutine()
     {
-        if (K != 0)
+        if (PlaytestCount != 0)
         {
             StopCoroutine(Mycorout);
         }
@@ -142,7 +142,7 @@ public class LancementCourse_V2 : MonoBehaviour
             Mycorout = Playtest(MyQRcodeManager.MyCourse.TempsMax);
         }
 
-        K++;
+        PlaytestCount++;
 
     }
 
