@@ -378,8 +378,8 @@ public class LancementCourse : MonoBehaviour
         List<ReceivedMessage> MyGeneratedrunready = new List<ReceivedMessage>();
         MyGeneratedrunready.Add(mydata);
 
-        string data2 = JsonUtility.ToJson(MyGeneratedrunready.ToArray()[0], true);
-        UnityEngine.Debug.Log("data to send: " + data2);
+        string jsonString = JsonUtility.ToJson(MyGeneratedrunready.ToArray()[0], true);
+        UnityEngine.Debug.Log("data to send: " + jsonString);
 
         // Sends the ready message first; the racecheck poll only begins after its reply arrives.
         MyExchangeMan.PostReady(MyExchangeMan.UrlCeC, MyGeneratedrunready, "raceready");

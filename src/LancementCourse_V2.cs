@@ -878,9 +878,9 @@ public class LancementCourse_V2 : MonoBehaviour
         }
     }
 
-    public void SetQuitRaceButtonActive(bool a)
+    public void SetQuitRaceButtonActive(bool active)
     {
-        buttonQuitRace.SetActive(a);
+        buttonQuitRace.SetActive(active);
     }
 
 
