@@ -115,12 +115,12 @@ public class ResultManager : MonoBehaviour
         AccelerationX.text = "0 m/s²";
         AccelerationY.text = "0 m/s²";
         Energy.text = "0 J";
-        List<Vector2> lis = new List<Vector2>();
+        List<Vector2> resetVector = new List<Vector2>();
         Vector2 Vector00 = new Vector2(0f,0f);
-        lis.Add(Vector00);
-        lis.Add(Vector00);
-        MyBLeManager.GraphconnectConstruct.Points =lis.ToArray();
-        MyBLeManager.GraphConstructor.m_points = lis.ToArray();
+        resetVector.Add(Vector00);
+        resetVector.Add(Vector00);
+        MyBLeManager.GraphconnectConstruct.Points =resetVector.ToArray();
+        MyBLeManager.GraphConstructor.m_points = resetVector.ToArray();
     }
     /// <summary>
     /// Called with the run's measured values. The JSON is built before any branch so the posted
