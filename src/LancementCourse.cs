@@ -261,10 +261,10 @@ public class LancementCourse : MonoBehaviour
         }
         else if (OKcorout2)
         {
-            foreach (GameObject trans in TogglesStarting)
+            foreach (GameObject feu in TogglesStarting)
             {
 
-                trans.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
 
             }
             OkCorout = true;
@@ -294,9 +294,9 @@ public class LancementCourse : MonoBehaviour
             if (ModeDeLancement == true)
             {
                 StartAutoGo();
-                foreach (GameObject trans in TogglesStarting)
+                foreach (GameObject feu in TogglesStarting)
                 {
-                    trans.GetComponent<Toggle>().isOn = false;
+                    feu.GetComponent<Toggle>().isOn = false;
                 }
                 try
                 {
@@ -504,11 +504,11 @@ public class LancementCourse : MonoBehaviour
             }
         }
 
-        foreach (GameObject trans in TogglesStarting)
+        foreach (GameObject feu in TogglesStarting)
         {
-            if (trans.GetComponent<Toggle>().isOn == true)
+            if (feu.GetComponent<Toggle>().isOn == true)
             {
-                trans.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
             }
         }
     }
@@ -575,9 +575,9 @@ public class LancementCourse : MonoBehaviour
         }
         if (TogglesStarting.Count > 0)
         {
-            foreach (GameObject trans in TogglesStarting)
+            foreach (GameObject feu in TogglesStarting)
             {
-                trans.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
 
             }
         }
@@ -658,9 +658,9 @@ public class LancementCourse : MonoBehaviour
             StopCoroutine(Mycorout);
         }
 
-        foreach (GameObject trans in TogglesStarting)
+        foreach (GameObject feu in TogglesStarting)
         {
-            trans.GetComponent<Toggle>().isOn = false;
+            feu.GetComponent<Toggle>().isOn = false;
 
         }
         ReadyButton.SetActive(true);

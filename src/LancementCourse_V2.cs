@@ -233,9 +233,9 @@ public class LancementCourse_V2 : MonoBehaviour
 
         else if (OKcorout2)
         {
-            foreach (GameObject X in TogglesStarting)
+            foreach (GameObject feu in TogglesStarting)
             {
-                X.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
             }
             OkCorout = true;
 
@@ -273,9 +273,9 @@ public class LancementCourse_V2 : MonoBehaviour
             {
                 StartAutoGo();
 
-                foreach (GameObject X in TogglesStarting)
+                foreach (GameObject feu in TogglesStarting)
                 {
-                    X.GetComponent<Toggle>().isOn = false;
+                    feu.GetComponent<Toggle>().isOn = false;
                 }
                 try
                 {
@@ -488,11 +488,11 @@ public class LancementCourse_V2 : MonoBehaviour
             }
         }
 
-        foreach (GameObject X in TogglesStarting)
+        foreach (GameObject feu in TogglesStarting)
         {
-            if (X.GetComponent<Toggle>().isOn == true)
+            if (feu.GetComponent<Toggle>().isOn == true)
             {
-                X.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
             }
         }
 
@@ -612,9 +612,9 @@ public class LancementCourse_V2 : MonoBehaviour
 
         if(TogglesStarting.Count > 0)
         {
-            foreach (GameObject X in TogglesStarting)
+            foreach (GameObject feu in TogglesStarting)
             {
-                X.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
             }
         }
 
@@ -696,9 +696,9 @@ public class LancementCourse_V2 : MonoBehaviour
         }
         catch { }
 
-        foreach (GameObject X in TogglesStarting)
+        foreach (GameObject feu in TogglesStarting)
         {
-            X.GetComponent<Toggle>().isOn = false;
+            feu.GetComponent<Toggle>().isOn = false;
         }
 
         uiDirectory.ButtonLaunchRaceReady.gameObject.SetActive(true);
