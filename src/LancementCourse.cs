@@ -81,13 +81,13 @@ public class LancementCourse : MonoBehaviour
     private bool FauxDepartCompet = false;
 
     private IEnumerator Mycorout;
-    private int K;
+    private int PlaytestCount;
     public float StartOktime;
     public float ReactionTime;
     public int NombreFauxDepart;
 
     public Text RetourReactionText;
-    private IEnumerator Enum;
+    private IEnumerator StartingSignalCorout;
 
     public void SetModeDeLancement(bool Mode)
     {
@@ -161,8 +161,8 @@ public class LancementCourse : MonoBehaviour
     /// </summary>
     private void ResetCoroutine()
     {
-        // K counts prepared runs; the first call has no earlier coroutine to stop.
-        if (K != 0)
+        // PlaytestCount counts prepared runs; the first call has no earlier coroutine to stop.
+        if (PlaytestCount != 0)
         {
             StopCoroutine(Mycorout);
         }
@@ -178,7 +178,7 @@ public class LancementCourse : MonoBehaviour
             Mycorout = Playtest(MyQRcodeManager.MyCourse.TempsMax);
         }
 
-        K++;
+        PlaytestCount++;
     }
 
     void Start()
@@ -250,21 +250,21 @@ public class LancementCourse : MonoBehaviour
             {
                 // Training go delay is random between 0.1 and 0.5 s; competition uses the server
                 // value in milliseconds.
-                Enum = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
+                StartingSignalCorout = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
             }
             else
             {
-                Enum = StartingSignal((float)MyQRcodeManager.MyCourse.temps_rand / 1000);
+                StartingSignalCorout = StartingSignal((float)MyQRcodeManager.MyCourse.temps_rand / 1000);
             }
-            StartCoroutine(Enum);
+            StartCoroutine(StartingSignalCorout);
             CompteurFeu += 1;
         }
         else if (OKcorout2)
         {
-            foreach (GameObject trans in TogglesStarting)
+            foreach (GameObject feu in TogglesStarting)
             {
 
-                trans.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
 
             }
             OkCorout = true;
@@ -294,9 +294,9 @@ public class LancementCourse : MonoBehaviour
             if (ModeDeLancement == true)
             {
                 StartAutoGo();
-                foreach (GameObject trans in TogglesStarting)
+                foreach (GameObject feu in TogglesStarting)
                 {
-                    trans.GetComponent<Toggle>().isOn = false;
+                    feu.GetComponent<Toggle>().isOn = false;
                 }
                 try
                 {
@@ -378,8 +378,8 @@ public class LancementCourse : MonoBehaviour
         List<ReceivedMessage> MyGeneratedrunready = new List<ReceivedMessage>();
         MyGeneratedrunready.Add(mydata);
 
-        string data2 = JsonUtility.ToJson(MyGeneratedrunready.ToArray()[0], true);
-        UnityEngine.Debug.Log("data to send: " + data2);
+        string jsonString = JsonUtility.ToJson(MyGeneratedrunready.ToArray()[0], true);
+        UnityEngine.Debug.Log("data to send: " + jsonString);
 
         // Sends the ready message first; the racecheck poll only begins after its reply arrives.
         MyExchangeMan.PostReady(MyExchangeMan.UrlCeC, MyGeneratedrunready, "raceready");
@@ -504,11 +504,11 @@ public class LancementCourse : MonoBehaviour
             }
         }
 
-        foreach (GameObject trans in TogglesStarting)
+        foreach (GameObject feu in TogglesStarting)
         {
-            if (trans.GetComponent<Toggle>().isOn == true)
+            if (feu.GetComponent<Toggle>().isOn == true)
             {
-                trans.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
             }
         }
     }
@@ -566,8 +566,8 @@ public class LancementCourse : MonoBehaviour
         }
         try
         {
-            // Enum may be null if no light sequence ran; the failure is ignored.
-            StopCoroutine(Enum);
+            // StartingSignalCorout may be null if no light sequence ran; the failure is ignored.
+            StopCoroutine(StartingSignalCorout);
         }
         catch
         {
@@ -575,9 +575,9 @@ public class LancementCourse : MonoBehaviour
         }
         if (TogglesStarting.Count > 0)
         {
-            foreach (GameObject trans in TogglesStarting)
+            foreach (GameObject feu in TogglesStarting)
             {
-                trans.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
 
             }
         }
@@ -642,10 +642,10 @@ public class LancementCourse : MonoBehaviour
         }
         try
         {
-            if (Enum != null)
+            if (StartingSignalCorout != null)
             {
                 // A go delay still pending is stopped, so it cannot fire afterwards.
-                StopCoroutine(Enum);
+                StopCoroutine(StartingSignalCorout);
             }
         }
         catch
@@ -653,14 +653,14 @@ public class LancementCourse : MonoBehaviour
 
         }
         // The timed run of a race under way is stopped too, so its end buttons do not show later.
-        if (K != 0)
+        if (PlaytestCount != 0)
         {
             StopCoroutine(Mycorout);
         }
 
-        foreach (GameObject trans in TogglesStarting)
+        foreach (GameObject feu in TogglesStarting)
         {
-            trans.GetComponent<Toggle>().isOn = false;
+            feu.GetComponent<Toggle>().isOn = false;
 
         }
         ReadyButton.SetActive(true);
@@ -708,8 +708,7 @@ public class LancementCourse : MonoBehaviour
         ResultPanel.SetActive(true);
         // StopCourse resets the buttons and flags after the result panels are already shown.
         StopCourse();
-        IEnumerator enumerator = SentAskingMesure();
-        StartCoroutine(enumerator);
+        StartCoroutine(SentAskingMesure());
 
     }
 

@@ -118,16 +118,16 @@ public class LancementCourse_V2 : MonoBehaviour
     }
 
     private IEnumerator Mycorout;
-    private int K;
+    private int PlaytestCount;
 
     /// <summary>
     /// Builds a new Playtest enumerator each time; a coroutine enumerator cannot run again once it
-    /// has finished. K records whether one has been built before, so StopCoroutine is skipped on
-    /// the first call, when Mycorout is still null.
+    /// has finished. PlaytestCount records whether one has been built before, so StopCoroutine is
+    /// skipped on the first call, when Mycorout is still null.
     /// </summary>
     private void ResetCoroutine()
     {
-        if (K != 0)
+        if (PlaytestCount != 0)
         {
             StopCoroutine(Mycorout);
         }
@@ -142,7 +142,7 @@ public class LancementCourse_V2 : MonoBehaviour
             Mycorout = Playtest(MyQRcodeManager.MyCourse.TempsMax);
         }
 
-        K++;
+        PlaytestCount++;
 
     }
 
@@ -196,7 +196,7 @@ public class LancementCourse_V2 : MonoBehaviour
         CancelInvoke("Compteur");
 
     }
-    private IEnumerator Enum;
+    private IEnumerator StartingSignalCorout;
 
     void Compteur()
     {
@@ -218,24 +218,24 @@ public class LancementCourse_V2 : MonoBehaviour
 
             if (AppState.Instance.CurrentMode == AppState.ModeApp.ENTRAINEMENT)
             {
-                Enum = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
+                StartingSignalCorout = StartingSignal(UnityEngine.Random.Range(0.1f, 0.5f));
             }
             else
             {
                 // temps_rand is read in milliseconds, so 1500 gives a 1.5 s delay before the start
                 // signal.
-                Enum = StartingSignal(MyQRcodeManager.MyCourse.temps_rand / 1000f);
+                StartingSignalCorout = StartingSignal(MyQRcodeManager.MyCourse.temps_rand / 1000f);
             }
 
-            StartCoroutine(Enum);
+            StartCoroutine(StartingSignalCorout);
             CompteurFeu++;
         }
 
         else if (OKcorout2)
         {
-            foreach (GameObject X in TogglesStarting)
+            foreach (GameObject feu in TogglesStarting)
             {
-                X.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
             }
             OkCorout = true;
 
@@ -273,9 +273,9 @@ public class LancementCourse_V2 : MonoBehaviour
             {
                 StartAutoGo();
 
-                foreach (GameObject X in TogglesStarting)
+                foreach (GameObject feu in TogglesStarting)
                 {
-                    X.GetComponent<Toggle>().isOn = false;
+                    feu.GetComponent<Toggle>().isOn = false;
                 }
                 try
                 {
@@ -488,11 +488,11 @@ public class LancementCourse_V2 : MonoBehaviour
             }
         }
 
-        foreach (GameObject X in TogglesStarting)
+        foreach (GameObject feu in TogglesStarting)
         {
-            if (X.GetComponent<Toggle>().isOn == true)
+            if (feu.GetComponent<Toggle>().isOn == true)
             {
-                X.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
             }
         }
 
@@ -604,7 +604,7 @@ public class LancementCourse_V2 : MonoBehaviour
         }
         try
         {
-            StopCoroutine(Enum);
+            StopCoroutine(StartingSignalCorout);
         }
         catch
         {
@@ -612,9 +612,9 @@ public class LancementCourse_V2 : MonoBehaviour
 
         if(TogglesStarting.Count > 0)
         {
-            foreach (GameObject X in TogglesStarting)
+            foreach (GameObject feu in TogglesStarting)
             {
-                X.GetComponent<Toggle>().isOn = false;
+                feu.GetComponent<Toggle>().isOn = false;
             }
         }
 
@@ -684,21 +684,21 @@ public class LancementCourse_V2 : MonoBehaviour
         }
 
         // Reset on a compiler-generated iterator throws NotSupportedException; the empty catch
-        // swallows it, so this step leaves Enum unchanged.
+        // swallows it, so this step leaves StartingSignalCorout unchanged.
         try
         {
-            if (Enum != null)
+            if (StartingSignalCorout != null)
             {
-                Enum.Reset();
+                StartingSignalCorout.Reset();
             }
 
 
         }
         catch { }
 
-        foreach (GameObject X in TogglesStarting)
+        foreach (GameObject feu in TogglesStarting)
         {
-            X.GetComponent<Toggle>().isOn = false;
+            feu.GetComponent<Toggle>().isOn = false;
         }
 
         uiDirectory.ButtonLaunchRaceReady.gameObject.SetActive(true);
@@ -796,8 +796,7 @@ public class LancementCourse_V2 : MonoBehaviour
         }
 
         uiDirectory.ButtonResultSenderOnResultPanel.SetActive(true);
-        IEnumerator askingmesure = SentAskingMesure();
-        StartCoroutine(askingmesure);
+        StartCoroutine(SentAskingMesure());
     }
 
     /// <summary>
@@ -814,8 +813,7 @@ public class LancementCourse_V2 : MonoBehaviour
         }
         else
         {
-            IEnumerator askingmesure = SentAskingMesure();
-            StartCoroutine(askingmesure);
+            StartCoroutine(SentAskingMesure());
             uiDirectory.ButtonResultSenderOnLoadingPanel.SetActive(false);
         }
     }
@@ -880,9 +878,9 @@ public class LancementCourse_V2 : MonoBehaviour
         }
     }
 
-    public void SetQuitRaceButtonActive(bool a)
+    public void SetQuitRaceButtonActive(bool active)
     {
-        buttonQuitRace.SetActive(a);
+        buttonQuitRace.SetActive(active);
     }
 
 
