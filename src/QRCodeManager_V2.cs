@@ -419,11 +419,9 @@ public class QRCodeManager_V2 : MonoBehaviour
                 Debug.Log("unityQRCM cec displayBarcodeCourse 4 bcvalue : " + barCodeValue);
                 Debug.Log(barCodeValue);
 
-                string[] test = MyInfoSplit;
-
                 try
                 {
-                    foreach (var item in test)
+                    foreach (var item in MyInfoSplit)
                     {
                         // Each field is "Name:value". A field with no colon gives a single
                         // element, so reading index 1 throws and the outer catch abandons the rest
