@@ -152,13 +152,13 @@ public class ManagerDifferencesTrainingCompetition : MonoBehaviour
             using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             using (AndroidJavaObject unityObject = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             {
-                using (AndroidJavaObject context = unityObject.Call<AndroidJavaObject>("getSystemService", "wifi"))
+                using (AndroidJavaObject wifiManager = unityObject.Call<AndroidJavaObject>("getSystemService", "wifi"))
                 {
 
-                    if (context.Call<int>("getWifiState") == 3){
+                    if (wifiManager.Call<int>("getWifiState") == 3){
                         // Android returns the SSID in quotes, or a placeholder when it cannot be
                         // read.
-                        using (AndroidJavaObject info = context.Call<AndroidJavaObject>("getConnectionInfo"))
+                        using (AndroidJavaObject info = wifiManager.Call<AndroidJavaObject>("getConnectionInfo"))
                         ssidLabel =  info.Call<string>("getSSID");
                     }
                     else{

@@ -46,9 +46,9 @@ public class ManagerWifiInfo : MonoBehaviour
             using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             using (AndroidJavaObject unityObject = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             {
-                using (AndroidJavaObject context = unityObject.Call<AndroidJavaObject>("getSystemService", "wifi"))
+                using (AndroidJavaObject wifiManager = unityObject.Call<AndroidJavaObject>("getSystemService", "wifi"))
                 {
-                            using (AndroidJavaObject info = context.Call<AndroidJavaObject>("getConnectionInfo"))
+                            using (AndroidJavaObject info = wifiManager.Call<AndroidJavaObject>("getConnectionInfo"))
                             AppState.Instance.ConnectedWifiName =  info.Call<string>("getSSID");
                 }
             }
