@@ -207,7 +207,7 @@ public sealed class RaceServer : IDisposable
             {
                 bool finished = race.Teams.Count > 0 && race.Teams.All(t => race.Values.ContainsKey(t) || race.FalseStarts.Contains(t));
                 bool falseStart = race.FalseStarts.Any(t => t != team);
-                double[] mine = race.Values.TryGetValue(team, out double[] v) ? v : new double[5];
+                double[] mine = race.Values.TryGetValue(team, out double[] v) ? v : new double[ResultFields.Length];
                 int position = race.Values.ContainsKey(team) ? 1 + race.Values.Values.Count(o => o[1] < mine[1]) : 0;
                 var result = new { distance = mine[0], chrono = mine[1], timeReact = mine[2], energyConso = mine[3], typeFin = mine[4] };
                 return Json(new { err = false, data = new { finished, isFalseStart = falseStart, result = new { position, idTeam = team, result } }, msg = "" });
