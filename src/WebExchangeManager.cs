@@ -61,8 +61,8 @@ public class WebExchangeManager : MonoBehaviour
     {
         // The argument is read as seconds, unlike MyTimeToDouble which returns milliseconds; pass
         // a millisecond value here and the date lands far in the future.
-        DateTime DateDuFutur = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-        return DateDuFutur.AddSeconds(MyDateTimestamp);
+        DateTime StartDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        return StartDate.AddSeconds(MyDateTimestamp);
     }
 
     public double MyTimeToDouble() // toujours des millisecondes
