@@ -801,9 +801,9 @@ public class QRCodeManager_V2 : MonoBehaviour
                     BLEmanage.PreviousEngineName = SystecCote;
                     Memory = MAC_ADRESS_BLE;
                 }
-                catch (InvalidCastException e2)
+                catch (InvalidCastException e)
                 {
-                    Debug.LogError(e2);
+                    Debug.LogError(e);
                 }
             }
         });
