@@ -419,11 +419,9 @@ public class QRCodeManager_V2 : MonoBehaviour
                 Debug.Log("unityQRCM cec displayBarcodeCourse 4 bcvalue : " + barCodeValue);
                 Debug.Log(barCodeValue);
 
-                string[] test = MyInfoSplit;
-
                 try
                 {
-                    foreach (var item in test)
+                    foreach (var item in MyInfoSplit)
                     {
                         // Each field is "Name:value". A field with no colon gives a single
                         // element, so reading index 1 throws and the outer catch abandons the rest
@@ -803,9 +801,9 @@ public class QRCodeManager_V2 : MonoBehaviour
                     BLEmanage.PreviousEngineName = SystecCote;
                     Memory = MAC_ADRESS_BLE;
                 }
-                catch (InvalidCastException e2)
+                catch (InvalidCastException e)
                 {
-                    Debug.LogError(e2);
+                    Debug.LogError(e);
                 }
             }
         });
