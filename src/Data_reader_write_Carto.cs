@@ -25,18 +25,16 @@ public class Data_reader_write_Carto
         var serializer = new XmlSerializer(typeof(Data_reader_write_Carto));
         if (!existornot(path))
         {
-            string path_ = path;
             Encoding textEncoding = Encoding.GetEncoding("UTF-8");
-            using (StreamWriter stream = new StreamWriter(path_, false, textEncoding)) //create you
+            using (StreamWriter stream = new StreamWriter(path, false, textEncoding)) //create you
             {
                 serializer.Serialize(stream, this);
             }
         }
         else
         {
-            string path_ = path;
             Encoding textEncoding = Encoding.GetEncoding("UTF-8");
-            using (StreamWriter stream = new StreamWriter(path_, false, textEncoding)) //save you
+            using (StreamWriter stream = new StreamWriter(path, false, textEncoding)) //save you
             {
                 serializer.Serialize(stream, this);
             }
@@ -51,11 +49,10 @@ public class Data_reader_write_Carto
     public static Data_reader_write_Carto Load(string path)
     {
         var serializer = new XmlSerializer(typeof(Data_reader_write_Carto));
-        string path_ = path;
 
         Encoding textEncoding = Encoding.GetEncoding("UTF-8");
         Debug.Log(path);
-        using (StreamReader stream = new StreamReader(path_, textEncoding, false)) // create & read you
+        using (StreamReader stream = new StreamReader(path, textEncoding, false)) // create & read you
         {
             Debug.Log("[Data_reader_write_Carto] : using 1");
             Data_reader_write_Carto deserialize;
