@@ -270,9 +270,7 @@ public class SavingCarto : MonoBehaviour
     {
         if (Data_reader_write_Carto.existornot(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml"))
         {
-            Data_reader_write_Carto Fileexist = new Data_reader_write_Carto();
-            var ok = Data_reader_write_Carto.Load(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
-            return ok.multiple_you;
+            return Data_reader_write_Carto.Load(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml").multiple_you;
         }
         else
         {
