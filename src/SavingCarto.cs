@@ -161,22 +161,22 @@ public class SavingCarto : MonoBehaviour
             CreateXML(); 
 
         }
-        Data_reader_write_Carto Fileexist = new Data_reader_write_Carto();
+        Data_reader_write_Carto cartoData = new Data_reader_write_Carto();
         FileInfo Saving = new FileInfo(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
         if (Saving.Length == 0)
         {
 
-            Fileexist.multiple_you.AddRange(CartoSavedAftersuppress);
+            cartoData.multiple_you.AddRange(CartoSavedAftersuppress);
              
-            Fileexist.Save(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
+            cartoData.Save(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
             Debug.Log("file edited: "+Application.persistentDataPath);
         }
         else
         {
 
             
-            Fileexist.multiple_you.AddRange(CartoSavedAftersuppress);
-            Fileexist.Save(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
+            cartoData.multiple_you.AddRange(CartoSavedAftersuppress);
+            cartoData.Save(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
             Debug.Log("file edited");
             
         }
@@ -194,22 +194,22 @@ public class SavingCarto : MonoBehaviour
             CreateXML(); 
 
         }
-        Data_reader_write_Carto Fileexist = new Data_reader_write_Carto();
+        Data_reader_write_Carto cartoData = new Data_reader_write_Carto();
         FileInfo Saving = new FileInfo(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
         if (Saving.Length == 0)
         {
-            Fileexist.multiple_you.Add(savingRes);
+            cartoData.multiple_you.Add(savingRes);
              
-            Fileexist.Save(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
+            cartoData.Save(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
             Debug.Log("file edited: "+Application.persistentDataPath);
 
         }
         else
         {
 
-            Fileexist.multiple_you = Data_reader_write_Carto.Load(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml").multiple_you;
-            Fileexist.multiple_you.Add(savingRes);
-            Fileexist.Save(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
+            cartoData.multiple_you = Data_reader_write_Carto.Load(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml").multiple_you;
+            cartoData.multiple_you.Add(savingRes);
+            cartoData.Save(Application.persistentDataPath + "/CartoMoteur/SauvegardeCarto.xml");
             Debug.Log("file edited");
             
         }
