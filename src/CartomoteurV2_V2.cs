@@ -210,9 +210,9 @@ public class CartomoteurV2_V2 : MonoBehaviour
     {
         Debug.Log(gameObject.name + " : CMV2 : LoadCartoFromData start");
         CreateNewCarto();
-        foreach (Zones b in PointZones)
+        foreach (Zones zone in PointZones)
         {
-            InstantiatePointOnGraph(b.SpeedValue, b.TimeValue, MaxDurationSave, b.ZoneNum, GraphBoundaries);
+            InstantiatePointOnGraph(zone.SpeedValue, zone.TimeValue, MaxDurationSave, zone.ZoneNum, GraphBoundaries);
         }
 
         uiDirectory.ArrowHintCarto.SetActive(false);
@@ -315,7 +315,7 @@ public class CartomoteurV2_V2 : MonoBehaviour
                     List<CartoMoteur> allCarto = new List<CartoMoteur>();
                     allCarto = CartoLoadSaveManager.LoadSavedCartoFromXML();
 
-                    int max = 0;
+                    int freeNumber = 0;
                     if (allCarto != null)
                     {
                         Dictionary<int, string> indices = new Dictionary<int, string>();
@@ -352,17 +352,17 @@ public class CartomoteurV2_V2 : MonoBehaviour
 
                         // The name takes the lowest free number from 0 up. With 0, 1 and 3 taken
                         // it becomes "Entrainement 2".
-                        while (indices.ContainsKey(max))
+                        while (indices.ContainsKey(freeNumber))
                         {
-                            max++;
+                            freeNumber++;
                         }
 
-                        cartoParamed.NomCarto = "Entrainement " + (max);
+                        cartoParamed.NomCarto = "Entrainement " + (freeNumber);
                         Debug.Log("CM SaveCarto SavingCartos.NomCarto : " + cartoParamed.NomCarto);
                     }
                     else
                     {
-                        cartoParamed.NomCarto = "Entrainement " + (max);
+                        cartoParamed.NomCarto = "Entrainement " + (freeNumber);
                         Debug.Log("CM SaveCarto ELSE SavingCartos.NomCarto : " + cartoParamed.NomCarto);
 
                     }
