@@ -899,7 +899,7 @@ public class CartomoteurV2 : MonoBehaviour
             SpeedSlider.value = (float)MaxSpeed;
         }
         else
-            SpeedSlider.value = (float)float.Parse(Value) * 100;
+            SpeedSlider.value = float.Parse(Value) * 100;
     }
 
     /// <summary>
