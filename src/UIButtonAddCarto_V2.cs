@@ -76,14 +76,14 @@ public class UIButtonAddCarto_V2 : MonoBehaviour
             }
             Sequences = DOTween.Sequence();
 
-            int ButtonPeludoCount = ButtonList.Count;
+            int ButtonCount = ButtonList.Count;
             int Ordre= 0;
             
             foreach(Transform items in ButtonList)
             {
                 // Every collected child but the last gets a punch scale. The last one's turn
                 // instead joins the close button's rotation to the sequence.
-                if(Ordre < ButtonPeludoCount-1)
+                if(Ordre < ButtonCount-1)
                 {
                     if (Ordre == 0)
                     {
