@@ -102,7 +102,7 @@ public class UIButtonAddCarto_V2 : MonoBehaviour
                 {
                     Sequences.Join(uiDirectory.ButtonCloseAddCartoButtons.transform.DORotate(new Vector3(0,0,0),0.5f));
                 }
-                Ordre = Ordre = Ordre+ 1;
+                Ordre = Ordre+ 1;
             }
             Sequences.Play();
         }
