@@ -98,23 +98,23 @@ public class UIButtonAddCarto : MonoBehaviour
             Sequences = DOTween.Sequence();
 
 
-            int Items = ButtonList.Count;
-            int a = 0;
+            int ItemCount = ButtonList.Count;
+            int index = 0;
             foreach (Transform Item in ButtonList){
 
                 // Every item except the last gets a punch; the last slot instead joins the
                 // close-button rotation.
-                if(a < (Items-1)){
+                if(index < (ItemCount-1)){
                     // Start offsets of 0.1, 0 and 0.2 seconds stagger the punches; each punch adds
                     // a seventh of the current scale.
-                    if(a==0){Sequences.Insert(0.1f, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 0));}
-                    else if(a==1){Sequences.Insert(0, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 1));}
+                    if(index==0){Sequences.Insert(0.1f, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 0));}
+                    else if(index==1){Sequences.Insert(0, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 1));}
                     else {Sequences.Insert(0.2f, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 1));}
                     
                 }else{
                     Sequences.Join(ButtonCloseAddCarto.transform.DORotate(new Vector3(0,0,0), 0.5f));
                 }
-                a++;
+                index++;
             }
           
 

@@ -59,21 +59,21 @@ public class UIButtonCreateCourses : MonoBehaviour
 
 
 
-            int Items = ButtonList.Count;
-            int a = 0;
+            int ItemCount = ButtonList.Count;
+            int index = 0;
             foreach (Transform Item in ButtonList){
 
                 // The last child is not punched; its slot joins the close button's rotation back
                 // to 0.
-                if(a < (Items-1)){
-                    if(a==0){Sequences.Insert(0.1f, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 1));}
-                    else if(a==1){Sequences.Insert(0, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 1));}
+                if(index < (ItemCount-1)){
+                    if(index==0){Sequences.Insert(0.1f, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 1));}
+                    else if(index==1){Sequences.Insert(0, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 1));}
                     else {Sequences.Insert(0.2f, Item.DOPunchScale(Item.transform.localScale/7, 0.5f, 1, 1));}
                     
                 }else{
                     Sequences.Join(ButtonCloseAddCourses.transform.DORotate(new Vector3(0,0,0), 0.5f));
                 }
-                a++;
+                index++;
             }
 
             Sequences.Play();
