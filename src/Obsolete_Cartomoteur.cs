@@ -350,7 +350,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
     {
         NumberOfActivated = 0;
 
-        int i = 0; int y = 0;
+        int i = 0; int lastActiveIndex = 0;
         foreach (var item in Toggles)
         {
             if (item.GetComponent<Toggle>().isOn)
@@ -358,7 +358,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
 
                 NumberOfActivated = NumberOfActivated + 1;
                 Sliders[i].GetComponent<Slider>().interactable = true;
-                y = i;
+                lastActiveIndex = i;
             }
             else
             {
@@ -369,9 +369,9 @@ public class Obsolete_Cartomoteur : MonoBehaviour
             i = i + 1;
 
         }
-        // y is the last active index, so the time slider is locked when the final zone is
+        // lastActiveIndex is the last zone on, so the time slider is locked when the final zone is
         // selected, since its width is whatever time is left.
-        if(NumberOfActivated>0 && y!= Sliders.Count-1)
+        if(NumberOfActivated>0 && lastActiveIndex!= Sliders.Count-1)
         {
             TimeSlider.GetComponent<Slider>().interactable = true;
         }
@@ -527,7 +527,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
         yield return new WaitUntil(() => AffichageOk2 == true);
         AffichageOk2 = false;
 
-        float test = 0f; int index = 0;
+        float timeSoFar = 0f; int index = 0;
         foreach (var item in TimeList)
         {
             float TimeFloat = 0f;
@@ -536,7 +536,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
             //Exception for the last subgroup
             if (index == TimeList.Count - 1)
             {
-                if (test < 0f)
+                if (timeSoFar < 0f)
                 {
                     item.text = "0";
                 }
@@ -544,7 +544,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
                 {
                     // InvariantCulture reads the input with a dot as the decimal mark on every
                     // device locale; text that is not a number yet is skipped like an empty field.
-                    TimeFloat = TempsMax -  test;
+                    TimeFloat = TempsMax -  timeSoFar;
                     item.text = Mathf.Round(TimeFloat).ToString();
                 }
                 
@@ -575,7 +575,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
             BleManage.TimeList[x] = (System.BitConverter.GetBytes((int)Mathf.Round(TimeFloat))[1]);
             BleManage.TimeList[x + 1] = (System.BitConverter.GetBytes((int)Mathf.Round(TimeFloat))[0]);
             
-            test = test + TimeFloat;
+            timeSoFar = timeSoFar + TimeFloat;
 
             index = index + 1;
             
