@@ -409,7 +409,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
         AffichageOk = false;
 
         int i = 1;
-        float nega2 = 0; float nega = 0;
+        float widthBefore = 0; float shareBefore = 0;
         float width = 0f; float width2 = 0f;
 
         if (selectedToggle != 0)
@@ -419,8 +419,8 @@ public class Obsolete_Cartomoteur : MonoBehaviour
                 //First we find all slid before the selected one and deploy all of them according to the time percentage
                 if (i < selectedToggle)
                 {
-                    nega2 = nega2 + (MaxWidthSlider * (TimePercentage[i - 1]));
-                    nega = nega + TimePercentage[i - 1];
+                    widthBefore = widthBefore + (MaxWidthSlider * (TimePercentage[i - 1]));
+                    shareBefore = shareBefore + TimePercentage[i - 1];
 
                 }
 
@@ -431,10 +431,10 @@ public class Obsolete_Cartomoteur : MonoBehaviour
                     float ancientTime = TimePercentage[i - 1];
                     // The selected zone's new fraction is the time slider value minus the sum of
                     // the zones before it.
-                    TimePercentageMemo[i - 1] = TimeSlider.GetComponent<Slider>().value - nega;
+                    TimePercentageMemo[i - 1] = TimeSlider.GetComponent<Slider>().value - shareBefore;
                     item.GetComponent<RectTransform>().sizeDelta = new Vector2(MaxWidthSlider * TimePercentageMemo[i - 1], item.GetComponent<RectTransform>().sizeDelta.y);
                     width2 = item.GetComponent<RectTransform>().sizeDelta.x;
-                    item.GetComponent<RectTransform>().anchoredPosition = new Vector2(nega2 + 0 * width2 - MaxWidthSlider / 2, 0);
+                    item.GetComponent<RectTransform>().anchoredPosition = new Vector2(widthBefore + 0 * width2 - MaxWidthSlider / 2, 0);
 
                     width = ancientTime - TimePercentageMemo[i - 1];
 
@@ -443,23 +443,23 @@ public class Obsolete_Cartomoteur : MonoBehaviour
                 //Then we find all the slider after the selected slider and resize them according to the new width of the selected one
                 if (i > selectedToggle)
                 {
-                    int j = 0; nega2 = 0f;
+                    int j = 0; widthBefore = 0f;
                     foreach (var item2 in Sliders)
                     {
 
                         if (j + 1 < i)
                         {
-                            nega2 = nega2 + item2.GetComponent<RectTransform>().rect.width; ;
+                            widthBefore = widthBefore + item2.GetComponent<RectTransform>().rect.width; ;
                         }
                         j = j + 1;
                     }
 
-                    int b = 1; float nega4 = 0f;
+                    int b = 1; float shareAfter = 0f;
                     foreach (var item4 in TimePercentage)
                     {
                         if (b > selectedToggle)
                         {
-                            nega4 = nega4 + item4;
+                            shareAfter = shareAfter + item4;
                         }
                         b = b + 1;
                     }
@@ -467,13 +467,13 @@ public class Obsolete_Cartomoteur : MonoBehaviour
                     if (i != Sliders.Count)
                     {
 
-                        if (nega4 > 0)
+                        if (shareAfter > 0)
                         {
                             // The width given up or taken by the selected zone is spread over the
                             // later zones in proportion to their old shares.
-                            TimePercentageMemo[i - 1] = (TimePercentage[i - 1]) + (width * (TimePercentage[i - 1] / nega4));
+                            TimePercentageMemo[i - 1] = (TimePercentage[i - 1]) + (width * (TimePercentage[i - 1] / shareAfter));
                         }
-                        if (nega4 == 1)
+                        if (shareAfter == 1)
                         {
                             TimePercentageMemo[i - 1] = 0f;
                         }
@@ -484,7 +484,7 @@ public class Obsolete_Cartomoteur : MonoBehaviour
                         }
                         item.GetComponent<RectTransform>().sizeDelta = new Vector2(MaxWidthSlider * TimePercentageMemo[i - 1], item.GetComponent<RectTransform>().sizeDelta.y);
                         width2 = item.GetComponent<RectTransform>().sizeDelta.x;
-                        item.GetComponent<RectTransform>().anchoredPosition = new Vector2(nega2 + 0 * width2 - MaxWidthSlider / 2, 0);
+                        item.GetComponent<RectTransform>().anchoredPosition = new Vector2(widthBefore + 0 * width2 - MaxWidthSlider / 2, 0);
 
 
                     }
@@ -496,9 +496,9 @@ public class Obsolete_Cartomoteur : MonoBehaviour
                         }
                         // The last zone fills whatever width is left after the earlier sliders,
                         // which keeps the total equal to the container width.
-                        item.GetComponent<RectTransform>().sizeDelta = new Vector2(MaxWidthSlider-(nega2), item.GetComponent<RectTransform>().sizeDelta.y);
+                        item.GetComponent<RectTransform>().sizeDelta = new Vector2(MaxWidthSlider-(widthBefore), item.GetComponent<RectTransform>().sizeDelta.y);
                         width2 = item.GetComponent<RectTransform>().sizeDelta.x;
-                        item.GetComponent<RectTransform>().anchoredPosition = new Vector2(nega2 + 0 * width2 - MaxWidthSlider / 2, 0);
+                        item.GetComponent<RectTransform>().anchoredPosition = new Vector2(widthBefore + 0 * width2 - MaxWidthSlider / 2, 0);
                         TimePercentageMemo[i - 1] = width2 / MaxWidthSlider;
                     }
                 }
