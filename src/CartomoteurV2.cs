@@ -73,12 +73,12 @@ public class CartomoteurV2 : MonoBehaviour
     public GameObject FondArrowBleu;
     public Text IndicatorSelected;
 
+    private bool NewlyCreated = false;
+    public bool Pris = false;
     /// <summary>
     /// When true, ValueSpeed and ValueTime do nothing, so slider callbacks fired while the graph is
     /// being cleared don't index into empty lists.
     /// </summary>
-    private bool NewlyCreated = false;
-    public bool Pris = false;
     public bool NewCarto;
 
 
