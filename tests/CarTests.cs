@@ -1,4 +1,4 @@
-// Jobs 8, 9, 10 and 14: the engine connection, its settings, sending the carto and race, and the
+// The engine connection, its settings, sending the carto and race, and the
 // sensor test, calibration and slow reverse, with the simulated car behind the BLE helper.
 public class CarTests
 {

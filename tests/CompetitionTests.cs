@@ -4,7 +4,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 
-// Jobs 4 and 13: the app's mode, and competition through the race server stand-in (started here, on
+// The app's mode, and competition through the race server stand-in (started here, on
 // a free port); another team of the race is played by the test's own requests.
 public class CompetitionTests
 {

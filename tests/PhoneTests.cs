@@ -1,4 +1,4 @@
-// Job 15: Wi-Fi, API level and permissions, with the phone's values given to the start.
+// Wi-Fi, API level and permissions, with the phone's values given to the start.
 public class PhoneTests
 {
     [Fact]

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-// Jobs 5, 6 and 7: race configuration, carto editing and carto files, through the scene the start
+// Race configuration, carto editing and carto files, through the scene the start
 // builds, and the rules they rest on.
 public class RaceAndCartoTests
 {

@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
 
-// Jobs 1, 2, 3, 16 and 17: the start-up screen, the tutorial and menu, the team name, exit and the
+// The start-up screen, the tutorial and menu, the team name, exit and the
 // small behaviours, through the scene the start builds (a second scene load and the screen helpers
 // through the classes themselves).
 public class StartTests
