@@ -126,8 +126,7 @@ public class InitFileManager : MonoBehaviour
 				raceDuration = 5f;
 			}
 			streamReader.Close();
-			RaceInfo raceInfo = new RaceInfo(raceName, raceMode, startMode, raceLength, raceDuration);
-			result = raceInfo;
+			result = new RaceInfo(raceName, raceMode, startMode, raceLength, raceDuration);
 		}
 		catch (Exception ex)
 		{
@@ -192,12 +191,10 @@ public class InitFileManager : MonoBehaviour
 			streamWriter.WriteLine("rname=" + AppState.Instance.CurrentRaceInfo.raceName);
 			streamWriter.WriteLine("rmode=" + AppState.Instance.CurrentRaceInfo.raceMode);
 			streamWriter.WriteLine("rstartmode=" + AppState.Instance.CurrentRaceInfo.startMode);
-			RaceInfo currentRaceInfo = AppState.Instance.CurrentRaceInfo;
 			// Written and read with the invariant culture, so a change of device locale between
 			// sessions reads the same value back.
-			streamWriter.WriteLine("rlength=" + currentRaceInfo.raceLength.ToString(System.Globalization.CultureInfo.InvariantCulture));
-			currentRaceInfo = AppState.Instance.CurrentRaceInfo;
-			streamWriter.WriteLine("rmduration=" + currentRaceInfo.maxTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			streamWriter.WriteLine("rlength=" + AppState.Instance.CurrentRaceInfo.raceLength.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			streamWriter.WriteLine("rmduration=" + AppState.Instance.CurrentRaceInfo.maxTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			streamWriter.Close();
 		}
 		catch (Exception ex)
