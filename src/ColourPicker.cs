@@ -17,7 +17,7 @@ public class ColourPicker : MonoBehaviour
         // 1,1,0,0,1,0,0,0.
         for (int i = 7; i >= 0; i--)
         {
-            if (((int)idx - x) / Mathf.Pow(2, i) >= 1)
+            if ((idx - x) / Mathf.Pow(2, i) >= 1)
             {
                 x += (int)Mathf.Pow(2, i);
                 vals.Add(1);
