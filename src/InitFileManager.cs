@@ -29,31 +29,31 @@ public class InitFileManager : MonoBehaviour
 	{
 		get
 		{
-			return InitFileManager.instance;
+			return instance;
 		}
 		set
 		{
-			InitFileManager.instance = value;
+			instance = value;
 		}
 	}
 
 	private void Awake()
 	{
 		// A second instance destroys its own object and leaves the static reference to the first.
-		if (InitFileManager.instance != null && InitFileManager.instance != this)
+		if (instance != null && instance != this)
 		{
 			Debug.LogError("DESTROYING InitFileManager");
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
-		InitFileManager.instance = this;
+		instance = this;
 	}
 
 	public void SaveDataForNextSession()
 	{
 		// Marks the tutorial done and persists the current race settings in one write.
-		this.tutoSkippedOrEnded = true;
-		this.WriteTutoDoneFromTextFile();
+		tutoSkippedOrEnded = true;
+		WriteTutoDoneFromTextFile();
 	}
 
 	public RaceInfo GetPrevRaceInfoFromTextFile()
@@ -75,31 +75,16 @@ public class InitFileManager : MonoBehaviour
 			// rmduration, as written by WriteTutoDoneFromTextFile.
 			using StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/CeC/LastSession.txt");
 			// Skips the tutoDone line; its value is read separately by GetTutoDoneFromTextFile.
-			streamReader.ReadLine().Split(new char[]
-			{
-				'='
-			});
+			streamReader.ReadLine();
 			List<char> charsToRemove = new List<char>
 			{
 				'\n',
 				'\r'
 			};
-			string raceName = streamReader.ReadLine().Split(new char[]
-			{
-				'='
-			})[1].StringFilter(charsToRemove);
-			string raceMode = streamReader.ReadLine().Split(new char[]
-			{
-				'='
-			})[1].StringFilter(charsToRemove);
-			string startMode = streamReader.ReadLine().Split(new char[]
-			{
-				'='
-			})[1].StringFilter(charsToRemove);
-			string[] lengthParts = streamReader.ReadLine().Split(new char[]
-			{
-				'='
-			});
+			string raceName = streamReader.ReadLine().Split('=')[1].StringFilter(charsToRemove);
+			string raceMode = streamReader.ReadLine().Split('=')[1].StringFilter(charsToRemove);
+			string startMode = streamReader.ReadLine().Split('=')[1].StringFilter(charsToRemove);
+			string[] lengthParts = streamReader.ReadLine().Split('=');
 			float raceLength;
 			try
 			{
@@ -111,10 +96,7 @@ public class InitFileManager : MonoBehaviour
 			{
 				raceLength = 15f;
 			}
-			string[] durationParts = streamReader.ReadLine().Split(new char[]
-			{
-				'='
-			});
+			string[] durationParts = streamReader.ReadLine().Split('=');
 			float raceDuration;
 			try
 			{
@@ -151,10 +133,7 @@ public class InitFileManager : MonoBehaviour
 		try
 		{
 			using StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/CeC/LastSession.txt");
-			string tutoValue = streamReader.ReadLine().Split(new char[]
-			{
-				'='
-			})[1];
+			string tutoValue = streamReader.ReadLine().Split('=')[1];
 			// Only the exact text "1" counts as done; a trailing space or other value reads as
 			// false.
 			if (tutoValue != null && tutoValue == "1")
@@ -187,7 +166,7 @@ public class InitFileManager : MonoBehaviour
 			StreamWriter streamWriter = new StreamWriter(Application.persistentDataPath + "/CeC/LastSession.txt", false, Encoding.ASCII);
 			// Every value is written after the first '=', so a race name containing '=' is cut
 			// short when read back.
-			streamWriter.WriteLine("tutoDone=" + ((!this.tutoSkippedOrEnded) ? "0" : "1"));
+			streamWriter.WriteLine("tutoDone=" + ((!tutoSkippedOrEnded) ? "0" : "1"));
 			streamWriter.WriteLine("rname=" + AppState.Instance.CurrentRaceInfo.raceName);
 			streamWriter.WriteLine("rmode=" + AppState.Instance.CurrentRaceInfo.raceMode);
 			streamWriter.WriteLine("rstartmode=" + AppState.Instance.CurrentRaceInfo.startMode);
